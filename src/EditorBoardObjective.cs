@@ -1,0 +1,203 @@
+using UnityEngine;
+using TMPro;
+
+public class EditorBoardObjective : MonoBehaviour
+{
+	public BoardObjective Objective;
+	public BoardObjectiveType ObjectiveType;
+	public TextMeshProUGUI label;
+
+	void Start()
+	{
+		label = gameObject.GetComponentInChildren<TextMeshProUGUI>();
+	}
+
+	void Update()
+	{
+
+	}
+
+	void FixedUpdate()
+	{
+		switch (ObjectiveType)
+		{
+			case BoardObjectiveType.SpecialToken1:
+
+				Objective = Board.board.Objectives.SpecialToken1;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Objective.Qtde > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+		
+			case BoardObjectiveType.Token1:
+
+				Objective = Board.board.Objectives.Token1;
+				label.text = (Objective.Qtde > 0) ? "x " + Objective.Qtde : string.Empty;
+				transform.localScale = (Objective.spriteID != string.Empty ? Vector3.one : Vector3.zero);
+				if (Objective.spriteID != string.Empty)
+				{
+					gameObject.GetComponent<UnityEngine.UI.Image>().sprite = Board.board.getLevelItemSprite(Objective.spriteID);
+				}
+
+			break;
+
+			case BoardObjectiveType.Token2:
+				
+				Objective = Board.board.Objectives.Token2;
+				label.text = (Objective.Qtde > 0) ? "x " + Objective.Qtde : string.Empty;
+				transform.localScale = (Objective.spriteID != string.Empty ? Vector3.one : Vector3.zero);
+				if (Objective.spriteID != string.Empty)
+				{
+					gameObject.GetComponent<UnityEngine.UI.Image>().sprite = Board.board.getLevelItemSprite(Objective.spriteID);
+				}
+			
+			break;
+			
+			case BoardObjectiveType.Token3:
+				
+				Objective = Board.board.Objectives.Token3;
+				label.text = (Objective.Qtde > 0) ? "x " + Objective.Qtde : string.Empty;
+				transform.localScale = (Objective.spriteID != string.Empty ? Vector3.one : Vector3.zero);
+				if (Objective.spriteID != string.Empty)
+				{
+					gameObject.GetComponent<UnityEngine.UI.Image>().sprite = Board.board.getLevelItemSprite(Objective.spriteID);
+				}
+			
+			break;
+			
+			case BoardObjectiveType.Token4:
+				
+				Objective = Board.board.Objectives.Token4;
+				label.text = (Objective.Qtde > 0) ? "x " + Objective.Qtde : string.Empty;
+				transform.localScale = (Objective.spriteID != string.Empty ? Vector3.one : Vector3.zero);
+				if (Objective.spriteID != string.Empty)
+				{
+					gameObject.GetComponent<UnityEngine.UI.Image>().sprite = Board.board.getLevelItemSprite(Objective.spriteID);
+				}
+			
+			break;
+			
+			case BoardObjectiveType.Token5:
+				
+				Objective = Board.board.Objectives.Token5;
+				label.text = (Objective.Qtde > 0) ? "x " + Objective.Qtde : string.Empty;
+				transform.localScale = (Objective.spriteID != string.Empty ? Vector3.one : Vector3.zero);
+				if (Objective.spriteID != string.Empty)
+				{
+					gameObject.GetComponent<UnityEngine.UI.Image>().sprite = Board.board.getLevelItemSprite(Objective.spriteID);
+				}
+			
+			break;
+		
+			case BoardObjectiveType.Chest:
+
+				Objective = Board.board.Objectives.Chest;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Objective.Qtde > 0) ? Vector3.one : Vector3.zero;
+
+			break;
+
+			case BoardObjectiveType.Ice:
+
+				if (Objective.Qtde > Board.board.Statistics.Ice)
+					Objective.Qtde = Board.board.Statistics.Ice;
+
+				Objective = Board.board.Objectives.Ice;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Ice > 0) ? Vector3.one : Vector3.zero;
+
+			break;
+		
+			case BoardObjectiveType.Crystal:
+				
+				if (Objective.Qtde > Board.board.Statistics.Box)
+					Objective.Qtde = Board.board.Statistics.Box;
+				
+				Objective = Board.board.Objectives.Crystal;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Box > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+			
+			case BoardObjectiveType.Stone:
+				
+				if (Objective.Qtde > Board.board.Statistics.Stone)
+					Objective.Qtde = Board.board.Statistics.Stone;
+				
+				Objective = Board.board.Objectives.Stone;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Stone > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+			
+			case BoardObjectiveType.Metal:
+				
+				if (Objective.Qtde > Board.board.Statistics.Metal)
+					Objective.Qtde = Board.board.Statistics.Metal;
+				
+				Objective = Board.board.Objectives.Metal;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Metal > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+			
+			case BoardObjectiveType.Lava:
+				
+				if (Objective.Qtde > Board.board.Statistics.Lava)
+					Objective.Qtde = Board.board.Statistics.Lava;
+				
+				Objective = Board.board.Objectives.Lava;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Lava > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+			
+			case BoardObjectiveType.Thing:
+				
+				if (Objective.Qtde > Board.board.Statistics.Virus)
+					Objective.Qtde = Board.board.Statistics.Virus;
+				
+				Objective = Board.board.Objectives.Thing;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Virus > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+			
+			case BoardObjectiveType.Chain:
+				
+				if (Objective.Qtde > Board.board.Statistics.Chain)
+					Objective.Qtde = Board.board.Statistics.Chain;
+				
+				Objective = Board.board.Objectives.Chain;
+				label.text = "x " + Objective.Qtde;
+				transform.localScale = (Board.board.Statistics.Chain > 0) ? Vector3.one : Vector3.zero;
+			
+			break;
+		}
+	}
+
+	public void Plus()
+	{
+		bool multiply = false;
+		bool multiply10 = false;
+
+		if (Input.GetKey(KeyCode.LeftAlt)) multiply = true;
+		if (Input.GetKey(KeyCode.LeftShift)) multiply10 = true;
+
+		Objective.Qtde += multiply ? 100 : multiply10 ? 10 : 1;
+	}
+
+	public void Minus()
+	{
+		bool multiply = false;
+		bool multiply10 = false;
+		
+		if (Input.GetKey(KeyCode.LeftAlt)) multiply = true;
+		if (Input.GetKey(KeyCode.LeftShift)) multiply10 = true;
+		
+		Objective.Qtde -= multiply ? 100 : multiply10 ? 10 : 1;
+
+		if (Objective.Qtde < 0)
+			Objective.Qtde = 0;
+	}
+}

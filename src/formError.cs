@@ -1,0 +1,24 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class formError : MonoBehaviour {
+
+	public static formError instance;
+
+	public TextMeshProUGUI message;
+	
+	public formError() {}
+
+	void Awake() {
+		instance = this;
+	}
+
+	private void Update() {}
+
+	public void Show(string text) {
+		message.text = text;
+		Dialogs.ShowDialog(gameObject);
+		
+	}
+}
