@@ -1,5 +1,4 @@
 using UnityEngine;
-using CMCore.GUIComponents;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using I2.Loc;
 using System.Collections;
-using UnityEngine.Audio;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 
@@ -131,7 +130,7 @@ public class Loading : MonoBehaviour
         }
         
 
-        DOTween.KillAll(Halo);
+        DOTween.Kill(Halo);
         GameLogo.GetComponent<Image>().DOFade(0f, .25f);
         DOTween.To(() => CanvasGroup.alpha, x => CanvasGroup.alpha = x, 0, .45f);
 

@@ -1159,7 +1159,7 @@ public class Token : MonoBehaviour {
 		Anexasdoem = tab2;
 		_token.Anexasdoem = tab;
 	}
-	public bool CombinaCom(Token[] boardTokens){
+	public bool CombinaCom(params Token[] boardTokens){
 		foreach(Token token in boardTokens){
 			if(!token || token.Info.TipoToken != TipoToken.Token || token.TokenID!=TokenID || (Board.board.MostrandoHintVeioLoading && !token.NasceuViaLoading)){
 				return false;

@@ -3,10 +3,8 @@ using UnityEngine;
 using System.Collections;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
-using SimpleJSON;
 using I2.Loc;
 using Thinksquirrel.CShake;
-using Spine.Unity;
 
 public class Ysellian : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using ArabicSupport;
 using DarkTonic.MasterAudio;
 using I2.Loc;
 using TMPro;

@@ -25,7 +25,7 @@ public class formGameMode : MonoBehaviour {
 	}
 
 	public void Ok() {
-		Main.main.player.SaveData.GameMode = cbRelaxed.isOn ? GameMode.Relaxed : GameMode.Hard;
+		Main.main.player.SaveData.GameMode = cbRelaxed.isOn ? GameMode.gmRelaxed : GameMode.gmChallenge;
 
 		CreatingPlayer = false;
 		Main.main.Save();

@@ -1,0 +1,7 @@
+public enum BoardStatus {
+	bsShowing,
+	bsPlaying,
+	bsNotCompleted,
+	bsCompletedWaitFinish,
+	bsCompleted
+}

@@ -1,0 +1,6 @@
+public enum ExplodePowerUp2Direction {
+	Up,
+	Down,
+	Left,
+	Right
+}

@@ -1,0 +1,10 @@
+public enum GameLanguage {
+	AutoDetect,
+	English,
+	French,
+	German,
+	Portuguese,
+	Spanish,
+	Italian,
+	Dutch
+}

@@ -1,0 +1,6 @@
+public enum GameMode {
+	gmRelaxed,
+	gmChallenge,
+	gmNormal,
+	gmTimeMatch
+}

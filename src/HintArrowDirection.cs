@@ -1,0 +1,6 @@
+public enum HintArrowDirection {
+	Up,
+	Down,
+	Left,
+	Right
+}

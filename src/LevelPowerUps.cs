@@ -1,0 +1,7 @@
+public enum LevelPowerUps {
+	Sword,
+	Mace,
+	Hammer,
+	Staff,
+	Arrow
+}
