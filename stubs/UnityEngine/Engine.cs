@@ -13,6 +13,8 @@ namespace UnityEngine
         public class Invocation { public string method; public float at; public float repeat; }
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
+        /// <summary>Every object of the loaded scenes, active or hidden.</summary>
+        public static IEnumerable<GameObject> AllObjects { get { return Objects.Where(g => !g.destroyed).ToArray(); } }
         static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> timedDestroy = new List<KeyValuePair<float, Object>>();
@@ -66,7 +68,9 @@ namespace UnityEngine
         public static void Log(Exception e)
         {
             Errors.Add(e);
-            Console.WriteLine("Exception: " + e);
+            var trace = new System.Diagnostics.StackTrace(e, true).GetFrames().FirstOrDefault(f => f.GetFileName() != null);
+            Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message +
+                (trace == null ? "" : " at " + trace.GetMethod().DeclaringType.Name + "." + trace.GetMethod().Name + " (" + System.IO.Path.GetFileName(trace.GetFileName()) + ":" + trace.GetFileLineNumber() + ")"));
         }
 
         static void Safe(Action a) { try { a(); } catch (Exception e) { Log(e); } }

@@ -1,0 +1,255 @@
+// The host's commands, one a line: what a player's time, clicks, typing, keys, pointer and touches do, and
+// the inspector settings and the values the screen would show.
+using System;
+using System.Collections;
+using TypeDescriptor = System.ComponentModel.TypeDescriptor;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public static class Commands
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>Runs one command line; returns false for quit.</summary>
+        public static bool Run(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            Console.WriteLine("> " + line);
+            var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            var arg1 = parts.Length > 1 ? parts[1] : null;
+            var rest = parts.Length > 2 ? parts[2] : null;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "wait": Engine.Run(float.Parse(arg1, CultureInfo.InvariantCulture)); break;
+                    case "click": Click(arg1, rest); break;
+                    case "type": ((InputField)Resolve(arg1)).Type(rest ?? ""); break;
+                    case "key": Input.Press(Key(arg1)); Engine.Step(); break;
+                    case "hold": Input.Press(Key(arg1), false); break;
+                    case "release": Input.Release(Key(arg1)); break;
+                    case "mouse": Mouse(arg1, rest); break;
+                    case "touch": Touch(arg1, rest); break;
+                    case "set": Set(arg1, rest); break;
+                    case "show": Console.WriteLine(Show(Resolve(arg1))); break;
+                    case "quit": return false;
+                    default: Console.WriteLine("unknown command: " + parts[0]); break;
+                }
+            }
+            catch (Exception e) when (!(e is OutOfMemoryException))
+            {
+                Console.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+            }
+            return !Engine.QuitRequested;
+        }
+
+        static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+
+        /// <summary>The game's type, or the engine's or a plug-in's, by its simple name.</summary>
+        public static Type FindType(string name)
+        {
+            foreach (var asm in new[] { typeof(Main).Assembly, typeof(GameObject).Assembly })
+            {
+                var t = asm.GetTypes().FirstOrDefault(x => x.Name == name);
+                if (t != null) return t;
+            }
+            throw new ArgumentException("no type " + name);
+        }
+
+        /// <summary>The active instance of a script type; else a hidden one, as a scene holds it.</summary>
+        public static Object Instance(Type type)
+        {
+            var all = Engine.AllObjects.SelectMany(g => g.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
+            return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+        }
+
+        static object Member(object target, Type type, string name)
+        {
+            if (target is IList list && int.TryParse(name, out var index)) return list[index];
+            var f = type.GetField(name, Members);
+            if (f != null) return f.GetValue(f.IsStatic ? null : target);
+            var p = type.GetProperty(name, Members);
+            if (p != null) return p.GetValue(p.GetMethod.IsStatic ? null : target);
+            throw new ArgumentException(type.Name + " has no member " + name);
+        }
+
+        /// <summary>Type.member[.member...]: a static member, or one of the type's instance in the scene.</summary>
+        public static object Resolve(string path)
+        {
+            var names = path.Split('.');
+            var type = FindType(names[0]);
+            object value = null;
+            for (var i = 1; i < names.Length; i++)
+            {
+                var owner = value ?? (IsStatic(type, names[i]) ? null : Instance(type));
+                if (owner == null && !IsStatic(type, names[i])) throw new ArgumentException("no " + type.Name + " in the scene");
+                value = Member(owner, owner == null ? type : owner.GetType(), names[i]);
+                if (value == null && i < names.Length - 1) throw new ArgumentException(string.Join(".", names.Take(i + 1)) + " is null");
+                type = value == null ? null : value.GetType();
+            }
+            return names.Length == 1 ? Instance(type) : value;
+        }
+
+        static bool IsStatic(Type type, string name)
+        {
+            var f = type.GetField(name, Members);
+            if (f != null) return f.IsStatic;
+            var p = type.GetProperty(name, Members);
+            return p != null && p.GetMethod.IsStatic;
+        }
+
+        static void Set(string path, string text)
+        {
+            var dot = path.LastIndexOf('.');
+            var ownerPath = path.Substring(0, dot);
+            var name = path.Substring(dot + 1);
+            object owner = ownerPath.Contains(".") ? Resolve(ownerPath) : null;
+            var type = owner == null ? FindType(ownerPath) : owner.GetType();
+            if (owner == null && !IsStatic(type, name)) owner = Instance(type);
+            var f = type.GetField(name, Members);
+            if (f != null) { f.SetValue(owner, Convert(text, f.FieldType)); return; }
+            var p = type.GetProperty(name, Members);
+            if (p == null) throw new ArgumentException(type.Name + " has no member " + name);
+            p.SetValue(owner, Convert(text, p.PropertyType));
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text ?? "";
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                var g = Engine.AllObjects.Where(o => o.name == text).OrderBy(o => o.activeInHierarchy ? 0 : 1).FirstOrDefault();
+                return g == null ? null : g.GetComponent(type);
+            }
+            if (type == typeof(GameObject)) return Engine.AllObjects.FirstOrDefault(o => o.name == text);
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+        }
+
+        static bool InputBlocked()
+        {
+            var events = EventSystem.current;
+            return events.GetComponents<PointerInputModule>().Any(m => !m.enabled);
+        }
+
+        /// <summary>
+        /// A click on the control wired to Type.Method: a button or toggle in the scene that calls it is pressed (not while the
+        /// game blocks input, nor when the control is disabled); with no such control the handler is called on the active instance.
+        /// </summary>
+        static void Click(string handler, string arg)
+        {
+            var dot = handler.LastIndexOf('.');
+            var type = FindType(handler.Substring(0, dot));
+            var method = handler.Substring(dot + 1);
+            if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
+            var controls = Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Selectable>())
+                .Where(s => Calls(s, type, method)).ToList();
+            var control = controls.FirstOrDefault(c => c.interactable) ?? controls.FirstOrDefault();
+            if (control != null)
+            {
+                if (!control.interactable) { Console.WriteLine("disabled: " + control.name); return; }
+                if (control is Button b) b.onClick.Invoke();
+                else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }
+                return;
+            }
+            var target = Instance(type);
+            if (target == null) throw new ArgumentException("no " + type.Name + " in the scene");
+            var m = type.GetMethods(Members).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).First();
+            var ps = m.GetParameters();
+            var args = ps.Select((p, i) => i == 0 && arg != null ? Convert(arg, p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+            var result = m.Invoke(target, args);
+            if (result is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
+        }
+
+        static bool Calls(Selectable s, Type type, string method)
+        {
+            UnityEngine.Events.UnityEventBase ev = s is Button b ? b.onClick : s is Toggle t ? t.onValueChanged : s is Slider sl ? sl.onValueChanged : null;
+            if (ev == null) return false;
+            for (var i = 0; i < ev.GetPersistentEventCount(); i++)
+                if (ev.GetPersistentMethodName(i) == method && type.IsInstanceOfType(ev.GetPersistentTarget(i))) return true;
+            return false;
+        }
+
+        static GameObject Target(string name)
+        {
+            var g = Engine.AllObjects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+            if (g == null) throw new ArgumentException("no active object " + name);
+            return g;
+        }
+
+        /// <summary>The pointer on an object: the messages and UI events that Unity sends it.</summary>
+        static void Mouse(string action, string target)
+        {
+            var g = Target(target);
+            var data = new PointerEventData(EventSystem.current) { pointerEnter = g, position = g.transform.position };
+            switch (action)
+            {
+                case "down": Input.Press(KeyCode.Mouse0, false); Send(g, "OnMouseDown"); Ui<IPointerDownHandler>(g, h => h.OnPointerDown(data)); break;
+                case "enter": EventSystem.pointerOver = g; Send(g, "OnMouseEnter"); Ui<IPointerEnterHandler>(g, h => h.OnPointerEnter(data)); break;
+                case "over": Send(g, "OnMouseOver"); break;
+                case "up": Input.Release(KeyCode.Mouse0); Send(g, "OnMouseUp"); Send(g, "OnMouseUpAsButton"); Ui<IPointerUpHandler>(g, h => h.OnPointerUp(data)); break;
+                case "exit": EventSystem.pointerOver = null; Send(g, "OnMouseExit"); Ui<IPointerExitHandler>(g, h => h.OnPointerExit(data)); break;
+                case "drag":
+                    Ui<IBeginDragHandler>(g, h => h.OnBeginDrag(data));
+                    Ui<IDragHandler>(g, h => h.OnDrag(data));
+                    Send(g, "OnMouseDrag");
+                    Ui<IEndDragHandler>(g, h => h.OnEndDrag(data));
+                    break;
+                default: throw new ArgumentException("mouse down|enter|over|up|exit|drag");
+            }
+            Engine.Step();
+        }
+
+        static void Send(GameObject g, string message)
+        {
+            foreach (var b in g.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled)) Messages.Send(b, message);
+        }
+
+        static void Ui<T>(GameObject g, Action<T> call)
+        {
+            foreach (var h in g.GetComponents<T>()) call(h);
+        }
+
+        static void Touch(string gesture, string values)
+        {
+            var v = (values ?? "0").Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            if (gesture == "pinch") EasyTouch.Pinch(v[0]);
+            else if (gesture == "swipe") EasyTouch.Swipe2Fingers(new Vector2(v[0], v.Length > 1 ? v[1] : 0));
+            else throw new ArgumentException("touch pinch DELTA | touch swipe X Y");
+            Engine.Step();
+        }
+
+        class ObjectName : JsonConverter
+        {
+            public override bool CanConvert(Type t) { return typeof(Object).IsAssignableFrom(t); }
+            public override void WriteJson(JsonWriter w, object value, JsonSerializer s) { w.WriteValue(((Object)value).name); }
+            public override object ReadJson(JsonReader r, Type t, object e, JsonSerializer s) { throw new NotSupportedException(); }
+        }
+
+        /// <summary>A value as text: plain values as they are, objects as JSON (scene objects by name).</summary>
+        public static string Show(object value)
+        {
+            if (value == null) return "null";
+            if (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (value is Object o && !(value is GameObject) && !(value is Component)) return o.name;
+            if (value is GameObject g) return g.name + (g.activeInHierarchy ? " (active)" : " (hidden)");
+            if (value is Component c && !(value is MonoBehaviour)) return c.name + (c.gameObject.activeInHierarchy ? " (active)" : " (hidden)");
+            return JsonConvert.SerializeObject(value, new JsonSerializerSettings
+            {
+                Converters = { new ObjectName() },
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                Error = (s, e) => e.ErrorContext.Handled = true,
+                MaxDepth = 4
+            });
+        }
+    }
+}
