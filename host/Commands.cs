@@ -82,11 +82,23 @@ namespace Host
             throw new ArgumentException(type.Name + " has no member " + name);
         }
 
+        /// <summary>The type that a path starts with, by its simple name or by its full name (a namespace's parts first).</summary>
+        static Type PathType(ref string[] names)
+        {
+            for (var n = names.Length - 1; n > 1; n--)
+            {
+                var full = string.Join(".", names.Take(n));
+                var t = new[] { typeof(Main).Assembly, typeof(GameObject).Assembly }.Select(a => a.GetType(full)).FirstOrDefault(x => x != null);
+                if (t != null) { names = new[] { t.Name }.Concat(names.Skip(n)).ToArray(); return t; }
+            }
+            return FindType(names[0]);
+        }
+
         /// <summary>Type.member[.member...]: a static member, or one of the type's instance in the scene.</summary>
         public static object Resolve(string path)
         {
             var names = path.Split('.');
-            var type = FindType(names[0]);
+            var type = PathType(ref names);
             object value = null;
             for (var i = 1; i < names.Length; i++)
             {
@@ -147,6 +159,7 @@ namespace Host
         /// </summary>
         static void Click(string handler, string arg)
         {
+            if (!handler.Contains(".")) { Press(Target(handler).GetComponent<Selectable>(), handler); return; }
             var dot = handler.LastIndexOf('.');
             var type = FindType(handler.Substring(0, dot));
             var method = handler.Substring(dot + 1);
@@ -154,13 +167,7 @@ namespace Host
             var controls = Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Selectable>())
                 .Where(s => Calls(s, type, method)).ToList();
             var control = controls.FirstOrDefault(c => c.interactable) ?? controls.FirstOrDefault();
-            if (control != null)
-            {
-                if (!control.interactable) { Console.WriteLine("disabled: " + control.name); return; }
-                if (control is Button b) b.onClick.Invoke();
-                else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }
-                return;
-            }
+            if (control != null) { Press(control, handler); return; }
             var target = Instance(type);
             if (target == null) throw new ArgumentException("no " + type.Name + " in the scene");
             var m = type.GetMethods(Members).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).First();
@@ -168,6 +175,16 @@ namespace Host
             var args = ps.Select((p, i) => i == 0 && arg != null ? Convert(arg, p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
             var result = m.Invoke(target, args);
             if (result is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
+        }
+
+        /// <summary>A press on a control: a button fires, a toggle flips (one that is on in its group stays on).</summary>
+        static void Press(Selectable control, string name)
+        {
+            if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
+            if (control == null) throw new ArgumentException(name + " is no button or toggle");
+            if (!control.interactable) { Console.WriteLine("disabled: " + control.name); return; }
+            if (control is Button b) b.onClick.Invoke();
+            else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }
         }
 
         static bool Calls(Selectable s, Type type, string method)

@@ -2,6 +2,7 @@
 // host's commands as a player types them.
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,17 @@ public class Play : IDisposable
     public void Run(params string[] commands) { foreach (var c in commands) Commands.Run(c); }
 
     public object Show(string path) { return Commands.Resolve(path); }
+
+    /// <summary>Waits through the splashes to the main menu.</summary>
+    public Play ToMenu() { Run("wait 15"); return this; }
+
+    /// <summary>Creates a profile from the open create-player dialog and keeps the game mode it is offered.</summary>
+    public void CreateProfile(string name)
+    {
+        Run("type interfaceCreatePlayer.edName " + name, "click interfaceCreatePlayer.CreatePlayOk", "wait 1.5", "click formGameMode.Ok", "wait 1.5");
+    }
+
+    public string[] Modals { get { return Dialogs.Modals.Select(d => d.name.Replace("(Clone)", "")).ToArray(); } }
 
     public string SaveFile { get { return Path.Combine(Main.main.MainConfig.SaveFolder, "save.dat"); } }
 

@@ -117,13 +117,16 @@ namespace I2.Loc
 
         public static List<string> GetAllLanguages() { return Sources.SelectMany(s => s.mLanguages).Select(l => l.Name).Distinct().ToList(); }
 
-        /// <summary>The term's text in the current language, or null where no source has it.</summary>
+        /// <summary>The term's text in the current language; where that language lacks it, in the first language that has it
+        /// (I2's fallback on a missing translation); null where no source has the term.</summary>
         public static string GetTermTranslation(string Term)
         {
             foreach (var s in Sources)
             {
                 string text;
                 if (s.TryGetTranslation(Term, CurrentLanguage, out text)) return text;
+                foreach (var language in s.mLanguages)
+                    if (s.TryGetTranslation(Term, language.Name, out text)) return text;
             }
             return null;
         }
