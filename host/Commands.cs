@@ -159,37 +159,52 @@ namespace Host
         /// </summary>
         static void Click(string handler, string arg)
         {
-            if (!handler.Contains(".")) { Press(Target(handler).GetComponent<Selectable>(), handler); return; }
+            if (!handler.Contains("."))
+            {
+                var named = Target(handler);
+                Press((Component)named.GetComponent<Selectable>() ?? named.GetComponent<tk2dUIItem>(), handler);
+                return;
+            }
             var dot = handler.LastIndexOf('.');
             var type = FindType(handler.Substring(0, dot));
             var method = handler.Substring(dot + 1);
-            if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
-            var controls = Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Selectable>())
-                .Where(s => Calls(s, type, method)).ToList();
-            var control = controls.FirstOrDefault(c => c.interactable) ?? controls.FirstOrDefault();
+            var controls = Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>())
+                .Where(c => Calls(c, type, method)).ToList();
+            // Where several controls call the handler, the one on the topmost open dialog is the one a player sees.
+            controls = controls.OrderByDescending(c => { var d = c.GetComponentInParent<Dialog>(); return d == null ? -1 : Dialogs.Modals.IndexOf(d); }).ToList();
+            var control = controls.FirstOrDefault(Enabled) ?? controls.FirstOrDefault();
             if (control != null) { Press(control, handler); return; }
+            if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
             var target = Instance(type);
             if (target == null) throw new ArgumentException("no " + type.Name + " in the scene");
-            var m = type.GetMethods(Members).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).First();
+            var m = type.GetMethods(Members).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).FirstOrDefault();
+            if (m == null) throw new ArgumentException(type.Name + " has no method " + method);
             var ps = m.GetParameters();
             var args = ps.Select((p, i) => i == 0 && arg != null ? Convert(arg, p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
             var result = m.Invoke(target, args);
             if (result is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
         }
 
-        /// <summary>A press on a control: a button fires, a toggle flips (one that is on in its group stays on).</summary>
-        static void Press(Selectable control, string name)
+        static bool Enabled(Component control)
         {
-            if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
-            if (control == null) throw new ArgumentException(name + " is no button or toggle");
-            if (!control.interactable) { Console.WriteLine("disabled: " + control.name); return; }
-            if (control is Button b) b.onClick.Invoke();
-            else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }
+            return control is Selectable s ? s.interactable : control is tk2dUIItem item && item.enabled;
         }
 
-        static bool Calls(Selectable s, Type type, string method)
+        /// <summary>A press on a control: a button fires, a toggle flips (one that is on in its group stays on), a 2D Toolkit item is clicked.</summary>
+        static void Press(Component control, string name)
         {
-            UnityEngine.Events.UnityEventBase ev = s is Button b ? b.onClick : s is Toggle t ? t.onValueChanged : s is Slider sl ? sl.onValueChanged : null;
+            if (control == null) throw new ArgumentException(name + " is no button or toggle");
+            if (control is tk2dUIItem ? !tk2dUIManager.Instance.enabled : InputBlocked()) { Console.WriteLine("input blocked"); return; }
+            if (!Enabled(control)) { Console.WriteLine("disabled: " + control.name); return; }
+            if (control is Button b) b.onClick.Invoke();
+            else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }
+            else if (control is tk2dUIItem item) item.Click();
+        }
+
+        static bool Calls(Component c, Type type, string method)
+        {
+            UnityEngine.Events.UnityEventBase ev = c is Button b ? b.onClick : c is Toggle t ? t.onValueChanged : c is Slider sl ? sl.onValueChanged
+                : c is tk2dUIToggleButton tb ? (UnityEngine.Events.UnityEventBase)tb.sendMessageOnToggle : c is tk2dUIItem item ? item.sendMessageOnClick : null;
             if (ev == null) return false;
             for (var i = 0; i < ev.GetPersistentEventCount(); i++)
                 if (ev.GetPersistentMethodName(i) == method && type.IsInstanceOfType(ev.GetPersistentTarget(i))) return true;

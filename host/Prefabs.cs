@@ -16,6 +16,9 @@ namespace Host
             Engine.RegisterPrefab("Prefabs/formExtras", FormExtras);
             Engine.RegisterPrefab("Prefabs/formExtrasComplete", FormExtras);
             Engine.RegisterPrefab("Prefabs/Cursor", CursorPrefab);
+            Engine.RegisterPrefab("Prefabs/Map/LevelGoal", LevelGoal);
+            foreach (var hero in new[] { "Knight", "Archer", "Dwarf", "Sorceress", "Warrior" })
+                Engine.RegisterPrefab("Characters/Map/" + hero, () => Build.Obj(hero, null, false).AddComponent<SkeletonAnimation>().gameObject);
         }
 
         static GameObject LoadingPrefab()
@@ -71,6 +74,16 @@ namespace Host
             var close = Build.Button("btClose", extras.transform, extras, "CloseExtras");
             Scenes.OkEscape(extras.GetComponent<Dialog>(), null, close);
             return extras.gameObject;
+        }
+
+        /// <summary>A goal on hero selection: its frame, the goal's image ("Goal") and its count, third.</summary>
+        static GameObject LevelGoal()
+        {
+            var goal = Build.UIObj("LevelGoal");
+            Build.Add<Image>("Frame", goal.transform);
+            Build.Add<Image>("Goal", goal.transform);
+            Build.Add<TMPro.TextMeshProUGUI>("Qtde", goal.transform);
+            return goal;
         }
 
         static GameObject CursorPrefab()

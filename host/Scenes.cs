@@ -2,6 +2,7 @@
 // with the inspector values the scripts rely on, as the game's scenes hold them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;
@@ -19,6 +20,9 @@ namespace Host
             Engine.RegisterScene("splash", Splash);
             Engine.RegisterScene("mainmenu", MainMenuScene);
             Engine.RegisterScene("credits", CreditsScene);
+            Engine.RegisterScene("intro", IntroScene);
+            Engine.RegisterScene("loading", LoadingScene);
+            Engine.RegisterScene("map", MapScene);
         }
 
         /// <summary>The persistent Main with MainConfig (woken first, so the save folder is known before Main reads the save), its canvas, and the publisher splash.</summary>
@@ -120,6 +124,110 @@ namespace Host
             var credits = Build.Fill(Build.Obj("Credits").AddComponent<Credits>());
             credits.CreditsTime = 30;
             credits.MaxY = 3000;
+        }
+
+        static void IntroScene()
+        {
+            var intro = Build.Obj("Intro").AddComponent<Intro>();
+            intro.btSkip = Build.Obj("btSkip", intro.transform);
+            intro.btSkip.AddComponent<BoxCollider>();
+            intro.btSkip.AddComponent<tk2dUIItem>().sendMessageOnClick.AddPersistentListener(intro, "Skip");
+            foreach (var fire in new[] { "Fire1", "Fire2", "Fire3" })
+                intro.FireList.Add(Build.Add<ParticleSystem>(fire, intro.transform, false));
+            Build.Fill(intro);
+            intro.Black.gameObject.SetActive(false);
+        }
+
+        static void LoadingScene()
+        {
+            Build.Fill(Build.Obj("LoadingScreen").AddComponent<LoadingScreen>());
+        }
+
+        /// <summary>The world map: 100 level buttons under Content, and the forms that Map's fields name, each with its Dialog.</summary>
+        static void MapScene()
+        {
+            var canvas = Build.Add<Canvas>("Canvas");
+            canvas.gameObject.AddComponent<RectTransform>();
+            var map = Build.Add<RectTransform>("Map", canvas.transform).gameObject.AddComponent<Map>();
+            var t = map.transform;
+            map.ScrollView = Build.Add<RectTransform>("ScrollView", t);
+            map.Content = Build.Add<RectTransform>("Content", map.ScrollView);
+            for (var level = 1; level <= 100; level++)
+            {
+                var button = Build.Button("MapLevel" + level, map.Content, null, null);
+                var mapLevel = button.gameObject.AddComponent<MapLevel>();
+                mapLevel.Level = level;
+                button.onClick.AddPersistentListener(mapLevel, "Click");
+                ((RectTransform)button.transform).anchoredPosition = new Vector2(0, level * 60);
+                Build.Fill(mapLevel);
+            }
+            map.btPlay = (RectTransform)Build.Button("btPlay", t, map, "Play").transform;
+            Build.Button("btMenu", t, map, "Menu");
+            Build.Button("btQuests", t, map, "Quests");
+            foreach (var ingredient in Enumerable.Range(1, 32)) map.QuestSprites.Add(new Sprite { name = "item_" + ingredient.ToString("00") });
+
+            map.formMenu = Build.Dialog<Dialog>("formMenu", t);
+            var menu = map.formMenu.gameObject.AddComponent<formMenu>();
+            menu.btOptions = Build.Obj("btOptions", menu.transform).AddComponent<tk2dUIItem>();
+            Build.Button("btMainMenu", menu.transform, map, "MainMenu");
+            Build.Button("btQuit", menu.transform, map, "QuitGame");
+            OkEscape(map.formMenu, null, Build.Button("btClose", menu.transform, map.formMenu, "CloseDialog"));
+
+            map.formHelpMap = Build.Fill(Build.Dialog<formHelpMap>("formHelpMap", t));
+            Build.Button("btClose", map.formHelpMap.transform, map.formHelpMap, "CloseHelp");
+
+            map.formDemoEnded = Build.Dialog<Dialog>("formDemoEnded", t);
+            OkEscape(map.formDemoEnded, Build.Button("btOk", map.formDemoEnded.transform, map, "DemoEndedClose"), null);
+
+            map.formDialog = Build.Dialog<formDialog>("formDialog", t);
+            map.formDialog.QuestList = new List<Quest>();
+            foreach (var speaker in Enum.GetNames(typeof(Personagem))) map.formDialog.SpineChars.Add(Build.Add<SkeletonAnimation>(speaker, map.formDialog.transform).gameObject);
+            Build.Fill(map.formDialog);
+            var next = Build.Button("btNext", map.formDialog.transform, map.formDialog, "NextDialog");
+            OkEscape(map.formDialog.GetComponent<Dialog>(), next, null);
+
+            var quests = Build.Dialog<formQuests>("formQuests", t);
+            map.formQuests = quests.GetComponent<Dialog>();
+            quests.MapQuests = new List<MapQuest>();
+            for (var i = 1; i <= 6; i++) quests.MapQuests.Add(Build.Fill(Build.Add<RectTransform>("Quest" + i, quests.transform).gameObject.AddComponent<MapQuest>()));
+            Build.Fill(quests);
+            OkEscape(map.formQuests, null, Build.Button("btClose", quests.transform, map.formQuests, "CloseDialog"));
+
+            map.formNewHero = Build.Fill(Build.Dialog<formNewHero>("formNewHero", t));
+            OkEscape(map.formNewHero.GetComponent<Dialog>(), Build.Button("btOk", map.formNewHero.transform, map.formNewHero.GetComponent<Dialog>(), "CloseDialog"), null);
+
+            map.formHeroEnding = Build.Dialog<formHeroEnding>("formHeroEnding", t);
+            map.formHeroEnding.gameObject.AddComponent<Button>().onClick.AddPersistentListener(map.formHeroEnding, "ShowNext");
+            Build.Fill(map.formHeroEnding);
+            foreach (var ending in new[] { map.formHeroEnding.Ending1, map.formHeroEnding.Ending2, map.formHeroEnding.Ending3 }) ending.gameObject.SetActive(false);
+
+            map.Ysellian = Build.Add<RectTransform>("Ysellian", t, false).gameObject.AddComponent<Ysellian>();
+            map.Ysellian.Dialog = Build.Dialog<Dialog>("YsellianDialog", map.Ysellian.transform);
+            Build.Fill(map.Ysellian);
+            OkEscape(map.Ysellian.Dialog, Build.Button("btOk", map.Ysellian.Dialog.transform, map.Ysellian, "HideMap"), null);
+
+            map.formHero = HeroSelectionForm(t);
+            Build.Fill(map);
+        }
+
+        /// <summary>Hero selection: the five heroes Hero01..Hero05, the level's goals and stars, Prior/Next and Play.</summary>
+        static Dialog HeroSelectionForm(Transform parent)
+        {
+            var hero = Build.Dialog<HeroSelection>("formHero", parent);
+            for (var i = 1; i <= 5; i++) hero.HeroesList.Add(Build.Add<Image>("Hero0" + i, hero.transform));
+            hero.ObjectiveBar = Build.Add<RectTransform>("ObjectiveBar", hero.transform);
+            foreach (var goal in new[] { "token01", "token02", "token03", "token04", "token05", "token06", "token07", "chest_closed", "chain", "crystal", "ice_01", "lava_01", "metal1", "stone_01", "thing_01" })
+                hero.SpriteList.Add(new Sprite { name = goal });
+            hero.formHeroUnlocked = Build.Dialog<Dialog>("formHeroUnlocked", parent);
+            hero.labelHeroUnlocked = Build.Add<TextMeshProUGUI>("labelHeroUnlocked", hero.formHeroUnlocked.transform);
+            OkEscape(hero.formHeroUnlocked, Build.Button("btOk", hero.formHeroUnlocked.transform, hero.formHeroUnlocked, "CloseDialog"), null);
+            hero.btPlay = Build.Button("btPlay", hero.transform, hero, "Play");
+            Build.Button("btPrior", hero.transform, hero, "Prior");
+            Build.Button("btNext", hero.transform, hero, "Next");
+            var dialog = hero.GetComponent<Dialog>();
+            OkEscape(dialog, hero.btPlay, Build.Button("btClose", hero.transform, dialog, "CloseDialog"));
+            Build.Fill(hero);
+            return dialog;
         }
 
         /// <summary>The buttons that Return and Escape press on a dialog.</summary>

@@ -100,6 +100,7 @@ public class MainMenu : MonoBehaviour
 	    if (Main.main.player.SaveData.NeedShowIntro)
 	    {
 	        Main.main.player.SaveData.NeedShowIntro = false;
+	        Main.main.Save();
 	        Loading.instance.LoadLevel("intro", true);	        
 	    }
         else

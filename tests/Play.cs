@@ -35,6 +35,32 @@ public class Play : IDisposable
         Run("type interfaceCreatePlayer.edName " + name, "click interfaceCreatePlayer.CreatePlayOk", "wait 1.5", "click formGameMode.Ok", "wait 1.5");
     }
 
+    /// <summary>A saved profile, as an earlier session left it (set up by setup), then a new start and Play to the map.</summary>
+    public Play ToMap(Action<PlayerSaveData> setup = null)
+    {
+        var player = new Player("Aria");
+        player.SaveData.NeedShowIntro = false;
+        if (setup != null) setup(player.SaveData);
+        Main.main.SaveData.playerList.Add(player);
+        Main.main.SaveData.ActivePlayerIndex = 0;
+        Main.main.Save();
+        Start();
+        ToMenu();
+        Run("click MainMenu.Play", "wait 5");
+        Assert.Equal("map", Application.loadedLevelName);
+        return this;
+    }
+
+    /// <summary>Closes the map's story and quest forms and the new-hero form as they open.</summary>
+    public void CloseMapForms(float seconds = 12)
+    {
+        for (var t = 0f; t < seconds; t += 0.5f)
+        {
+            if (Dialogs.Modals.Count > 0 && !Engine.Errors.Any()) Run(Modals.Last() == "formDialog" ? "click formDialog.NextDialog" : "key Escape");
+            Run("wait 0.5");
+        }
+    }
+
     public string[] Modals { get { return Dialogs.Modals.Select(d => d.name.Replace("(Clone)", "")).ToArray(); } }
 
     public string SaveFile { get { return Path.Combine(Main.main.MainConfig.SaveFolder, "save.dat"); } }
