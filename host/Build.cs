@@ -89,6 +89,7 @@ namespace Host
             if (type == typeof(RectTransform)) { g.AddComponent<Image>(); return g.transform; }
             if (type == typeof(Transform)) return g.transform;
             if (typeof(Button).IsAssignableFrom(type) || typeof(Toggle).IsAssignableFrom(type)) g.AddComponent<Image>();
+            if (typeof(tk2dBaseSprite).IsAssignableFrom(type) || type == typeof(TMPro.TextMeshPro)) g.AddComponent<MeshRenderer>();
             return g.AddComponent(type);
         }
     }

@@ -213,6 +213,13 @@ namespace Host
 
         static GameObject Target(string name)
         {
+            var cell = name.Split(',');
+            int c, r;
+            if (cell.Length == 2 && int.TryParse(cell[0], out c) && int.TryParse(cell[1], out r))
+            {
+                var tab = Board.board.Tabs[c, r];
+                return tab.Token != null ? tab.Token.gameObject : tab.gameObject;
+            }
             var g = Engine.AllObjects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
             if (g == null) throw new ArgumentException("no active object " + name);
             return g;

@@ -28,6 +28,7 @@ namespace Host
             Cursor.visible = true;
             Scenes.Register();
             Prefabs.Register();
+            LevelScene.Register();
             Engine.BuildScene("boot");
         }
 

@@ -17,6 +17,8 @@ namespace PathologicalGames
         /// <summary>Makes a pool as a scene's pool object would, with the prefabs it spawns by name.</summary>
         public SpawnPool Create(string poolName, Transform group)
         {
+            SpawnPool old;
+            if (TryGetValue(poolName, out old)) Engine.LateTick -= old.DespawnDue;
             var pool = new SpawnPool { poolName = poolName, group = group };
             this[poolName] = pool;
             return pool;
@@ -77,7 +79,7 @@ namespace PathologicalGames
         }
         public void Despawn(Transform instance, float seconds) { timed.Add(new KeyValuePair<float, Transform>(Time.time + seconds, instance)); }
 
-        void DespawnDue()
+        internal void DespawnDue()
         {
             foreach (var p in timed.Where(p => p.Key <= Time.time).ToArray()) { timed.Remove(p); Despawn(p.Value); }
         }

@@ -123,7 +123,7 @@ namespace UnityEngine
                 result = copy;
                 return true;
             }
-            if (type.IsDefined(typeof(SerializableAttribute), false) && !type.Namespace.StartsWith("System"))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"))
             {
                 var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);

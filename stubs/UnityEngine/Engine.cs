@@ -54,12 +54,18 @@ namespace UnityEngine
             if (prefabs.TryGetValue(path, out g)) return g;
             Func<GameObject> builder;
             if (!prefabBuilders.TryGetValue(path, out builder)) return null;
+            return prefabs[path] = BuildPrefab(builder);
+        }
+
+        /// <summary>Builds a prefab: an object kept out of every scene, that only Instantiate (or a pool) brings to life.</summary>
+        public static GameObject BuildPrefab(Func<GameObject> builder)
+        {
+            GameObject g;
             var was = BuildingPrefab;
             BuildingPrefab = true;
             try { g = builder(); }
             finally { BuildingPrefab = was; }
             foreach (var t in g.GetComponentsInChildren<Transform>(true)) { t.gameObject.isPrefab = true; Objects.Remove(t.gameObject); }
-            prefabs[path] = g;
             return g;
         }
 
