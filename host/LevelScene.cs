@@ -95,7 +95,7 @@ namespace Host
 
             ui.formNoMovesLeft = Build.Dialog<Dialog>("formNoMovesLeft", t);
             var outOfMoves = ui.formNoMovesLeft.gameObject.AddComponent<formOutOfMoves>();
-            Build.Button("btBuy", outOfMoves.transform, outOfMoves, "Buy");
+            outOfMoves.btBuy = Build.Button("btBuy", outOfMoves.transform, outOfMoves, "Buy").gameObject;
             Build.Button("btRestart", outOfMoves.transform, ui, "RestartLevel");
             Build.Button("btMap", outOfMoves.transform, ui, "BackToMap");
             Build.Fill(outOfMoves);
@@ -111,14 +111,20 @@ namespace Host
             Build.Button("btMenu", t, ui, "Menu");
 
             ui.formHelp = Build.Dialog<formHelp>("formHelp", t);
+            ui.formHelp.ShowHelp = Build.Toggle("ShowHelp", ui.formHelp.transform, null, null);
+            Scenes.OkEscape(ui.formHelp.GetComponent<Dialog>(), Build.Button("btOk", ui.formHelp.transform, ui.formHelp, "CloseHelp"), null);
             Build.Fill(ui.formHelp);
             ui.formHelpBonusPowerUp = Build.Dialog<Dialog>("formHelpBonusPowerUp", t);
             Scenes.OkEscape(ui.formHelpBonusPowerUp, Build.Button("btOk", ui.formHelpBonusPowerUp.transform, ui.formHelpBonusPowerUp, "CloseDialog"), null);
             ui.FormHeroUnlocked = Build.Fill(Build.Dialog<HeroUnlocked>("FormHeroUnlocked", t));
+            Scenes.OkEscape(ui.FormHeroUnlocked.GetComponent<Dialog>(), Build.Button("btOk", ui.FormHeroUnlocked.transform, ui.FormHeroUnlocked, "Close"), null);
             ui.formPowerUpUnlocked = Build.Fill(Build.Dialog<PowerUpUnlocked>("formPowerUpUnlocked", t));
+            Scenes.OkEscape(ui.formPowerUpUnlocked.GetComponent<Dialog>(), Build.Button("btOk", ui.formPowerUpUnlocked.transform, ui.formPowerUpUnlocked, "Close"), null);
             ui.formUpgradePowerUp = Build.Dialog<PowerUpUpgrade>("formUpgradePowerUp", t);
-            Build.Button("btBuy", ui.formUpgradePowerUp.transform, ui.formUpgradePowerUp, "Buy");
+            var buy = Build.Button("btBuy", ui.formUpgradePowerUp.transform, ui.formUpgradePowerUp, "Buy");
+            ui.formUpgradePowerUp.btBuy = (RectTransform)buy.transform;
             Build.Fill(ui.formUpgradePowerUp);
+            Scenes.OkEscape(ui.formUpgradePowerUp.GetComponent<Dialog>(), buy, Build.Button("btClose", ui.formUpgradePowerUp.transform, ui.formUpgradePowerUp.GetComponent<Dialog>(), "CloseDialog"));
             ui.ArrowHelp = Build.Fill(Build.Add<RectTransform>("ArrowHelp", t, false).gameObject.AddComponent<ArrowHelp>());
             Build.Fill(ui);
             return ui;
@@ -136,7 +142,15 @@ namespace Host
         static void Pool(Transform group)
         {
             var pool = PoolManager.Pools.Create("BoardItems", group);
-            pool.AddPrefab(Piece("Tab", g => { g.AddComponent<MeshRenderer>(); g.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1); Build.Fill(g.AddComponent<BoardTab>()); }));
+            pool.AddPrefab(Piece("Tab", g =>
+            {
+                g.AddComponent<MeshRenderer>();
+                g.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+                var tab = g.AddComponent<BoardTab>();
+                tab.SpriteTokenSpecial = Build.Add<tk2dSprite>("SpriteSpecialToken", g.transform);
+                tab.SpriteTokenSpecial.gameObject.AddComponent<MeshRenderer>();
+                Build.Fill(tab);
+            }));
             pool.AddPrefab(Piece("Token", g =>
             {
                 g.AddComponent<tk2dSprite>();

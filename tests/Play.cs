@@ -51,6 +51,39 @@ public class Play : IDisposable
         return this;
     }
 
+    /// <summary>
+    /// From the map to a level as a player goes: the level's button twice, hero selection's Play, the loading scene, until
+    /// the board is in play. With a level file of the test's, levels come from the save folder, as the editor's do.
+    /// </summary>
+    public Play ToLevel(int level, Action<PlayerSaveData> setup = null, bool ownLevelFile = false)
+    {
+        ToMap(s =>
+        {
+            s.UnlockedLevel = level; s.Level = level; s.ShowHelp = false;
+            for (var i = 1; i <= level; i++) s.PlayerDialog.Dialogs.Add("dialog" + i);
+            foreach (var hero in new[] { 1, 2, 3, 4, 5 }) { s.PlayerDialog.Dialogs.Add("hero_" + hero); s.Help.Add("help_hero_0" + hero); }
+            s.getHero(1).Unlocked = level >= 2;
+            if (setup != null) setup(s);
+        });
+        if (ownLevelFile) Run("set MainConfig.ExternalLevels true");
+        CloseMapForms(4);
+        Run("click Map.Play", "wait 1", "click HeroSelection.Play", "wait 6");
+        Assert.Equal("level", Application.loadedLevelName);
+        for (var t = 0; t < 20 && Board.board.Status != BoardStatus.bsPlaying; t++) Run("wait 0.5");
+        Run("wait 1");
+        return this;
+    }
+
+    public string Folder { get { return Main.main.MainConfig.SaveFolder; } }
+
+    public Token TokenAt(int c, int r) { return Board.board.Tabs[c, r].Token; }
+
+    /// <summary>A swap as a player drags it: press on one cell, move onto its neighbour, let go.</summary>
+    public void Swap(string from, string to)
+    {
+        Run("mouse enter " + from, "mouse down " + from, "mouse exit " + from, "mouse enter " + to, "mouse up " + to, "mouse exit " + to);
+    }
+
     /// <summary>Closes the map's story and quest forms and the new-hero form as they open.</summary>
     public void CloseMapForms(float seconds = 12)
     {

@@ -235,6 +235,7 @@ namespace UnityEngine
             Safe(() => { if (PluginTick != null) PluginTick(); });
             Safe(() => { if (LateTick != null) LateTick(); });
             foreach (var b in Behaviours()) if (b.started && !b.destroyed && b.isActiveAndEnabled) SafeSend(b, "LateUpdate");
+            Triggers();
 
             foreach (var p in timedDestroy.ToArray())
                 if (p.Key <= Time.time) { timedDestroy.Remove(p); destroyQueue.Add(p.Value); }
@@ -254,6 +255,32 @@ namespace UnityEngine
                 op.isDone = true;
             }
             Input.EndFrame();
+        }
+
+        static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// The part of physics the scripts use: a trigger collider whose object has an OnTriggerEnter script gets it once when
+        /// its box first overlaps another active collider's box (boxes in world space, x and y).
+        /// </summary>
+        static void Triggers()
+        {
+            var all = Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToArray();
+            var movers = all.Where(c => c.isTrigger && c.gameObject.components.OfType<MonoBehaviour>().Any(b => Messages.Has(b, "OnTriggerEnter"))).ToArray();
+            contacts.RemoveWhere(p => !movers.Contains(p.Item1) || !all.Contains(p.Item2) || !Overlap(p.Item1, p.Item2));
+            foreach (var m in movers)
+                foreach (var other in all)
+                {
+                    if (other == m || !Overlap(m, other) || !contacts.Add((m, other))) continue;
+                    foreach (var b in m.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                        if (b.isActiveAndEnabled && Messages.Has(b, "OnTriggerEnter")) SafeSend(b, "OnTriggerEnter", other);
+                }
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 pa = a.transform.position, pb = b.transform.position, sa = a.Size, sb = b.Size;
+            return Math.Abs(pa.x - pb.x) * 2 < sa.x + sb.x && Math.Abs(pa.y - pb.y) * 2 < sa.y + sb.y;
         }
 
         /// <summary>Lets game time pass, a frame of 1/60 s at a time.</summary>

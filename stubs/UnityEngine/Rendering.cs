@@ -125,8 +125,18 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 
-    public class Collider : Component { public bool enabled = true; public bool isTrigger; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        internal virtual Vector3 Size { get { return Vector3.Scale(Vector3.one, transform.lossyScale); } }
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+        public Vector3 center;
+        internal override Vector3 Size { get { var s = transform.lossyScale; return new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)); } }
+    }
     public class Collider2D : Behaviour { public bool isTrigger; }
     public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; public Vector2 offset; }
 
