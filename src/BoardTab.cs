@@ -431,6 +431,7 @@ public class BoardTab : MonoBehaviour {
 		} else {
 			TokenSpecial2 = 0;
 			Configure();
+			global::Board.board.Objectives.Metal.QtdeCompleted++;
 		}
 	}
 	public void FadeIn(float _delay) {
