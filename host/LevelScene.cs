@@ -161,6 +161,8 @@ namespace Host
                 g.AddComponent<ScaleUpDown>().enabled = false;
                 var token = g.AddComponent<Token>();
                 token.Info = new TokenInfo();
+                token.ThingEat = Build.Obj("ThingEat", g.transform);
+                token.ThingEat.AddComponent<tk2dSpriteAnimator>();
                 Build.Fill(token);
             }));
             pool.AddPrefab(Piece("ChestCompleted", g => Build.Fill(g.AddComponent<ChestCompleted>())));
