@@ -91,7 +91,9 @@ namespace Host
             ui.formLevelCompleted = Build.Dialog<Dialog>("formLevelCompleted", t);
             var completed = ui.formLevelCompleted.gameObject.AddComponent<formLevelCompleted>();
             completed.btContinue = Build.Button("btContinue", completed.transform, level, "BackToEditor").gameObject;
+            completed.Objectives = Enumerable.Range(1, 5).Select(i => Build.Fill(Build.Add<RectTransform>("Objective" + i, completed.transform).gameObject.AddComponent<ObjectiveCompleted>())).ToArray();
             Build.Fill(completed);
+            Scenes.OkEscape(ui.formLevelCompleted, completed.btContinue.GetComponent<Button>(), null);
 
             ui.formNoMovesLeft = Build.Dialog<Dialog>("formNoMovesLeft", t);
             var outOfMoves = ui.formNoMovesLeft.gameObject.AddComponent<formOutOfMoves>();
@@ -166,7 +168,7 @@ namespace Host
                 Build.Fill(token);
             }));
             pool.AddPrefab(Piece("ChestCompleted", g => Build.Fill(g.AddComponent<ChestCompleted>())));
-            pool.AddPrefab(Piece("BonusPowerUp", g => Build.Fill(g.AddComponent<BonusPowerUp>())));
+            pool.AddPrefab(Piece("BonusPowerUp", g => { g.AddComponent<tk2dSprite>(); g.AddComponent<MeshRenderer>(); Build.Fill(g.AddComponent<BonusPowerUp>()); }));
             pool.AddPrefab(Piece("StaffMagic", g => Build.Fill(g.AddComponent<StaffMagic>())));
             pool.AddPrefab(Piece("water_ball", g => { g.AddComponent<ParticleSystem>(); Build.Fill(g.AddComponent<WaterBall>()); }));
             foreach (var arrow in new[] { "Arrow", "ExplodePowerUp2" })
