@@ -225,36 +225,84 @@ namespace Host
             return g;
         }
 
-        /// <summary>The pointer on an object: the messages and UI events that Unity sends it.</summary>
+        static GameObject pressed, hovered;
+        static bool dragging;
+
+        /// <summary>Forgets the pointer's state, for a new start.</summary>
+        public static void Forget() { pressed = hovered = null; dragging = false; }
+
+        /// <summary>
+        /// The pointer on an object, with the messages and UI events that Unity sends: down presses on it; drag moves the
+        /// pressed object's drag onto the target (entering it); up lets go, ending a drag, with OnMouseUp to the pressed object.
+        /// </summary>
         static void Mouse(string action, string target)
         {
             var g = Target(target);
-            var data = new PointerEventData(EventSystem.current) { pointerEnter = g, position = g.transform.position };
+            var data = new PointerEventData(EventSystem.current) { pointerEnter = g, position = g.transform.position, pointerPress = pressed };
             switch (action)
             {
-                case "down": Input.Press(KeyCode.Mouse0, false); Send(g, "OnMouseDown"); Ui<IPointerDownHandler>(g, h => h.OnPointerDown(data)); break;
-                case "enter": EventSystem.pointerOver = g; Send(g, "OnMouseEnter"); Ui<IPointerEnterHandler>(g, h => h.OnPointerEnter(data)); break;
+                case "down":
+                    Enter(g, data);
+                    Input.Press(KeyCode.Mouse0, false);
+                    pressed = g;
+                    Send(g, "OnMouseDown");
+                    Ui<IPointerDownHandler>(g, h => h.OnPointerDown(data));
+                    break;
+                case "enter": Enter(g, data); break;
                 case "over": Send(g, "OnMouseOver"); break;
-                case "up": Input.Release(KeyCode.Mouse0); Send(g, "OnMouseUp"); Send(g, "OnMouseUpAsButton"); Ui<IPointerUpHandler>(g, h => h.OnPointerUp(data)); break;
-                case "exit": EventSystem.pointerOver = null; Send(g, "OnMouseExit"); Ui<IPointerExitHandler>(g, h => h.OnPointerExit(data)); break;
+                case "exit": Exit(data); break;
                 case "drag":
-                    Ui<IBeginDragHandler>(g, h => h.OnBeginDrag(data));
-                    Ui<IDragHandler>(g, h => h.OnDrag(data));
-                    Send(g, "OnMouseDrag");
-                    Ui<IEndDragHandler>(g, h => h.OnEndDrag(data));
+                    if (pressed == null) throw new ArgumentException("mouse down on something first");
+                    if (!dragging) { dragging = true; Ui<IBeginDragHandler>(pressed, h => h.OnBeginDrag(data)); }
+                    Enter(g, data);
+                    Ui<IDragHandler>(pressed, h => h.OnDrag(data));
+                    Send(pressed, "OnMouseDrag");
+                    break;
+                case "up":
+                    Input.Release(KeyCode.Mouse0);
+                    var from = pressed ?? g;
+                    if (dragging) Ui<IEndDragHandler>(from, h => h.OnEndDrag(data));
+                    Send(from, "OnMouseUp");
+                    if (from == g) Send(g, "OnMouseUpAsButton");
+                    Ui<IPointerUpHandler>(from, h => h.OnPointerUp(data));
+                    pressed = null;
+                    dragging = false;
                     break;
                 default: throw new ArgumentException("mouse down|enter|over|up|exit|drag");
             }
             Engine.Step();
         }
 
+        static void Enter(GameObject g, PointerEventData data)
+        {
+            if (hovered == g) return;
+            if (hovered != null) Exit(data);
+            hovered = g;
+            EventSystem.pointerOver = g.GetComponent<RectTransform>() != null ? g : null;
+            Send(g, "OnMouseEnter");
+            Ui<IPointerEnterHandler>(g, h => h.OnPointerEnter(data));
+        }
+
+        static void Exit(PointerEventData data)
+        {
+            if (hovered == null) return;
+            var g = hovered;
+            hovered = null;
+            EventSystem.pointerOver = null;
+            if (g == null) return;
+            Send(g, "OnMouseExit");
+            Ui<IPointerExitHandler>(g, h => h.OnPointerExit(data));
+        }
+
         static void Send(GameObject g, string message)
         {
+            if (g == null) return;
             foreach (var b in g.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled)) Messages.Send(b, message);
         }
 
         static void Ui<T>(GameObject g, Action<T> call)
         {
+            if (g == null) return;
             foreach (var h in g.GetComponents<T>()) call(h);
         }
 

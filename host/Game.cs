@@ -29,6 +29,7 @@ namespace Host
             Scenes.Register();
             Prefabs.Register();
             LevelScene.Register();
+            Commands.Forget();
             Engine.BuildScene("boot");
         }
 

@@ -3,8 +3,8 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// A match of three made by swapping (3,1) with (3,2), with what the test puts at (4,1), beside the match, or on the
-/// matched cells: how each obstacle breaks.
+/// A match of three in the bottom row, made by swapping (3,8) with (3,7), with what the test puts at (4,8), beside the
+/// match, or on the matched cells: how each obstacle breaks. Only new tokens falling in at the top can match again, far away.
 /// </summary>
 public class ObstacleTests
 {
@@ -12,14 +12,13 @@ public class ObstacleTests
     {
         var play = new Play();
         var rows = Levels.NoLines();
-        if (lastCell != null) rows[7] = rows[7].Substring(0, rows[7].Length - 1) + lastCell;
         var other = color == "1" ? "2" : "1";
-        rows[0] = color + " " + color + onMatched + " " + other + " " + beside + " 5 2 3 4";
-        rows[1] = "3 4 " + color + " 5 2 3 4 5";
+        rows[7] = color + " " + color + onMatched + " " + other + " " + beside + " 4 5 1 " + (lastCell ?? "2");
+        rows[6] = "3 4 " + color + " 1 2 3 4 5";
         Levels.Write(play.Folder, 5, rows, 20, new Dictionary<string, (int, string)> { { "Token5", (99, "token05") } });
         play.ToLevel(5, ownLevelFile: true);
         if (before != null) before(play);
-        play.Swap("3,1", "3,2");
+        play.Swap("3,8", "3,7");
         play.Run("wait 3");
         Assert.Equal(1, Board.board.Statistics.Movements);
         return play;
@@ -42,13 +41,13 @@ public class ObstacleTests
     {
         using (var play = MatchBeside("1", "S"))
         {
-            Assert.Equal("stone_02", play.TokenAt(4, 1).tokenSprite.CurrentSprite.name);
+            Assert.Equal("stone_02", play.TokenAt(4, 8).tokenSprite.CurrentSprite.name);
             Assert.Equal(0, Board.board.Objectives.Stone.QtdeCompleted);
         }
-        using (var play = MatchBeside("1", "S", before: p => p.TokenAt(4, 1).tokenSprite.SetSprite("stone_02")))
+        using (var play = MatchBeside("1", "S", before: p => p.TokenAt(4, 8).tokenSprite.SetSprite("stone_02")))
         {
             Assert.Equal(1, Board.board.Objectives.Stone.QtdeCompleted);
-            Assert.NotEqual(TipoToken.Stone, At(play, 4, 1));
+            Assert.NotEqual(TipoToken.Stone, At(play, 4, 8));
         }
     }
 
@@ -56,10 +55,10 @@ public class ObstacleTests
     public void IceMeltsOnlyBesideAFireTokenMatch()
     {
         using (var play = MatchBeside("2", "I"))
-            Assert.Equal("ice_01", play.TokenAt(4, 1).tokenSprite.CurrentSprite.name);
+            Assert.Equal("ice_01", play.TokenAt(4, 8).tokenSprite.CurrentSprite.name);
         using (var play = MatchBeside("1", "I"))
-            Assert.Equal("ice_02", play.TokenAt(4, 1).tokenSprite.CurrentSprite.name);
-        using (var play = MatchBeside("1", "I", before: p => p.TokenAt(4, 1).tokenSprite.SetSprite("ice_02")))
+            Assert.Equal("ice_02", play.TokenAt(4, 8).tokenSprite.CurrentSprite.name);
+        using (var play = MatchBeside("1", "I", before: p => p.TokenAt(4, 8).tokenSprite.SetSprite("ice_02")))
         {
             play.Run("wait 2");
             Assert.Equal(1, Board.board.Objectives.Ice.QtdeCompleted);
@@ -71,13 +70,13 @@ public class ObstacleTests
     {
         using (var play = MatchBeside("1", "L"))
         {
-            Assert.Equal(TipoToken.Lava, At(play, 4, 1));
+            Assert.Equal(TipoToken.Lava, At(play, 4, 8));
             Assert.Equal(0, Board.board.Objectives.Lava.QtdeCompleted);
         }
         using (var play = MatchBeside("2", "L"))
         {
             Assert.Equal(1, Board.board.Objectives.Lava.QtdeCompleted);
-            Assert.NotEqual(TipoToken.Lava, At(play, 4, 1));
+            Assert.NotEqual(TipoToken.Lava, At(play, 4, 8));
         }
     }
 
@@ -99,10 +98,10 @@ public class ObstacleTests
     [Fact]
     public void AChainedTokenInAMatchLosesItsChainAndStays()
     {
-        using (var play = MatchBeside("1", "4", onMatched: "#", before: p => p.TokenAt(2, 1).TrocaTipo("token01")))
+        using (var play = MatchBeside("1", "4", onMatched: "#", before: p => p.TokenAt(2, 8).TrocaTipo("token01")))
         {
             Assert.Equal(1, Board.board.Objectives.Chain.QtdeCompleted);
-            Assert.Equal("", play.TokenAt(2, 1).PresoPattern);
+            Assert.Equal("", play.TokenAt(2, 8).PresoPattern);
         }
     }
 
@@ -113,10 +112,10 @@ public class ObstacleTests
         {
             Assert.Equal(1, Board.board.Objectives.SpecialToken1.QtdeCompleted);
             Assert.Equal(50, Main.main.player.SaveData.Coin);
-            Assert.Contains("5_2_1", Main.main.player.SaveData.GoldCollected);
-            Assert.Equal(0, Board.board.Tabs[2, 1].TokenSpecial);
+            Assert.Contains("5_2_8", Main.main.player.SaveData.GoldCollected);
+            Assert.Equal(0, Board.board.Tabs[2, 8].TokenSpecial);
             play.Run("click LevelInterface.RestartLevel", "wait 8");
-            Assert.Equal(0, Board.board.Tabs[2, 1].TokenSpecial);
+            Assert.Equal(0, Board.board.Tabs[2, 8].TokenSpecial);
         }
     }
 
@@ -125,12 +124,12 @@ public class ObstacleTests
     {
         using (var play = MatchBeside("1", "4", onMatched: "M"))
         {
-            Assert.Equal(2, Board.board.Tabs[2, 1].TokenSpecial2);
+            Assert.Equal(2, Board.board.Tabs[2, 8].TokenSpecial2);
             Assert.Equal(0, Board.board.Objectives.Metal.QtdeCompleted);
         }
-        using (var play = MatchBeside("1", "4", onMatched: "M", before: p => Board.board.Tabs[2, 1].TokenSpecial2 = 2))
+        using (var play = MatchBeside("1", "4", onMatched: "M", before: p => Board.board.Tabs[2, 8].TokenSpecial2 = 2))
         {
-            Assert.Equal(0, Board.board.Tabs[2, 1].TokenSpecial2);
+            Assert.Equal(0, Board.board.Tabs[2, 8].TokenSpecial2);
             Assert.Equal(1, Board.board.Objectives.Metal.QtdeCompleted);
         }
     }

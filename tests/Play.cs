@@ -81,7 +81,7 @@ public class Play : IDisposable
     /// <summary>A swap as a player drags it: press on one cell, move onto its neighbour, let go.</summary>
     public void Swap(string from, string to)
     {
-        Run("mouse enter " + from, "mouse down " + from, "mouse exit " + from, "mouse enter " + to, "mouse up " + to, "mouse exit " + to);
+        Run("mouse down " + from, "mouse enter " + to, "mouse up " + to, "mouse exit " + to);
     }
 
     /// <summary>Closes the map's story and quest forms and the new-hero form as they open.</summary>
