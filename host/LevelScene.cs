@@ -82,7 +82,8 @@ namespace Host
             ui.HeroBar.btSkill = Build.Button("btSkill", ui.HeroBar.transform, ui.HeroBar, "UseSkill");
             Build.Fill(ui.HeroBar);
 
-            ui.HintArrow = Build.Fill(Build.Obj("HintArrow", board.transform).AddComponent<HintArrow>());
+            ui.HintArrow = Build.Fill(Build.Obj("HintArrow", board.transform, false).AddComponent<HintArrow>());
+            ui.labelNoValidMoves = Build.Add<TextMeshProUGUI>("labelNoValidMoves", t, false);
             ui.Ysellian = Build.Add<RectTransform>("Ysellian", t, false).gameObject.AddComponent<Ysellian>();
             ui.Ysellian.Dialog = Build.Dialog<Dialog>("YsellianDialog", ui.Ysellian.transform);
             Build.Fill(ui.Ysellian);
