@@ -17,7 +17,7 @@ namespace Host
             Engine.RegisterPrefab("Prefabs/LevelObjective", LevelObjectivePrefab);
             for (var bk = 1; bk <= 10; bk++) Engine.RegisterPrefab("Prefabs/Backgrounds/bk" + bk, () => Build.Obj("Background"));
             foreach (var hero in new[] { "Knight", "Archer", "Dwarf", "Sorceress", "Warrior" })
-                Engine.RegisterPrefab("Characters/" + hero, () => { var h = Build.Fill(Build.Obj("Hero", null, false).AddComponent<Hero>()); return h.gameObject; });
+                Engine.RegisterPrefab("Characters/" + hero, () => Build.Fill(Build.Obj(hero, null, false).AddComponent<Hero>()).gameObject);
         }
 
         /// <summary>The board in play or in the editor: its cameras, its focus marker and its settings, and the BoardItems pool it spawns from.</summary>
@@ -34,7 +34,7 @@ namespace Host
             board.Foco.AddComponent<MeshRenderer>();
             for (var i = 1; i <= 32; i++) board.LevelItemsSprites.Add(new Sprite { name = "item_" + i.ToString("00") });
             Pool(board.transform);
-            return board;
+            return Build.Fill(board);
         }
 
         static void Level()
