@@ -141,4 +141,16 @@ public class LevelPlayTests
             Assert.NotEqual(before, Enumerable.Range(1, 8).Select(c => play.TokenAt(c, 4).TokenID).ToArray());
         }
     }
+
+    [Fact]
+    public void UnityRandomIsSeededSoTheSameRunDealsTheSameBoard()
+    {
+        int[] Board1(Play play) { return Enumerable.Range(1, 8).SelectMany(c => Enumerable.Range(1, 8).Select(r => play.TokenAt(c, r).TokenID)).ToArray(); }
+        using (var play = new Play().ToLevel(1))
+        {
+            var first = Board1(play);
+            play.ToLevel(1);
+            Assert.Equal(first, Board1(play));
+        }
+    }
 }
