@@ -70,6 +70,13 @@ namespace Host
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    if (f.GetValue(script) == null && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false)
+                        && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        // A serialized field of a plain serializable class is never null in a scene.
+                        f.SetValue(script, Activator.CreateInstance(f.FieldType));
+                        continue;
+                    }
                     var current = f.GetValue(script) as UnityEngine.Object;
                     if (current != null) continue;
                     var value = Placeholder(f.FieldType, f.Name, script.transform);

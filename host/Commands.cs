@@ -203,11 +203,15 @@ namespace Host
 
         static bool Calls(Component c, Type type, string method)
         {
-            UnityEngine.Events.UnityEventBase ev = c is Button b ? b.onClick : c is Toggle t ? t.onValueChanged : c is Slider sl ? sl.onValueChanged
-                : c is tk2dUIToggleButton tb ? (UnityEngine.Events.UnityEventBase)tb.sendMessageOnToggle : c is tk2dUIItem item ? item.sendMessageOnClick : null;
-            if (ev == null) return false;
-            for (var i = 0; i < ev.GetPersistentEventCount(); i++)
-                if (ev.GetPersistentMethodName(i) == method && type.IsInstanceOfType(ev.GetPersistentTarget(i))) return true;
+            var events = new System.Collections.Generic.List<UnityEngine.Events.UnityEventBase>();
+            if (c is Button b) events.Add(b.onClick);
+            if (c is Toggle t) events.Add(t.onValueChanged);
+            if (c is Slider sl) events.Add(sl.onValueChanged);
+            if (c is tk2dUIItem item) events.Add(item.sendMessageOnClick);
+            if (c is tk2dUIToggleButton tb) events.Add(tb.sendMessageOnToggle);
+            foreach (var ev in events)
+                for (var i = 0; i < ev.GetPersistentEventCount(); i++)
+                    if (ev.GetPersistentMethodName(i) == method && type.IsInstanceOfType(ev.GetPersistentTarget(i))) return true;
             return false;
         }
 
@@ -218,7 +222,8 @@ namespace Host
             if (cell.Length == 2 && int.TryParse(cell[0], out c) && int.TryParse(cell[1], out r))
             {
                 var tab = Board.board.Tabs[c, r];
-                return tab.Token != null ? tab.Token.gameObject : tab.gameObject;
+                var collider = tab.Token != null ? tab.Token.GetComponent<Collider>() : null;
+                return collider != null && collider.enabled ? tab.Token.gameObject : tab.gameObject;
             }
             var g = Engine.AllObjects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
             if (g == null) throw new ArgumentException("no active object " + name);

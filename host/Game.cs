@@ -29,6 +29,8 @@ namespace Host
             Scenes.Register();
             Prefabs.Register();
             LevelScene.Register();
+            EditorScene.Register();
+            EasyTouch.Forget();
             Commands.Forget();
             Engine.BuildScene("boot");
         }

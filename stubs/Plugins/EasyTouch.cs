@@ -22,6 +22,9 @@ public static class EasyTouch
         if (delta > 0) { if (On_PinchOut != null) On_PinchOut(g); }
         else if (On_PinchIn != null) On_PinchIn(g);
     }
+    /// <summary>Drops every listener, for a new run in the same process.</summary>
+    public static void Forget() { On_PinchIn = null; On_PinchOut = null; On_Swipe2Fingers = null; }
+
     public static void Swipe2Fingers(UnityEngine.Vector2 vector)
     {
         if (On_Swipe2Fingers != null) On_Swipe2Fingers(new Gesture { swipeVector = vector });
