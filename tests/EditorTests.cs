@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 public class EditorTests
@@ -180,6 +181,130 @@ public class EditorTests
             play.Run("click BoardEditor.ChangeAutoCalculate", "wait 0.1");
             Assert.True(Board.board.Info.AutoCalculateScore);
             Assert.Equal(10000, Board.board.Info.Star1Score);
+        }
+    }
+}
+
+public class EditorFileTests
+{
+    static Play ToEditor(System.Action<Play> before = null)
+    {
+        var play = new Play();
+        play.Run("set MainConfig.LevelEditor true", "set MainConfig.ExternalLevels true");
+        if (before != null) before(play);
+        play.ToMenu();
+        play.CreateProfile("Aria");
+        play.Run("click MainMenu.LevelEditor", "wait 6");
+        return play;
+    }
+
+    static string LevelFile(Play play, int level) { return System.IO.Path.Combine(play.Folder, "levels", level.ToString("000") + ".txt"); }
+
+    [Fact]
+    public void SaveAsOffersAHundredSlotsMarkingTheSavedAndTheCurrentOneAndSaveWritesTheLevel()
+    {
+        using (var play = ToEditor(p => Levels.Write(p.Folder, 3, Levels.NoLines(), 20, new System.Collections.Generic.Dictionary<string, (int, string)>())))
+        {
+            play.Run("click BoardEditor.EditorNew", "click BoardEditor.Save", "wait 1.5");
+            var buttons = BoardEditor.instance.formSave.transform.Find("Buttons");
+            Assert.Equal(100, buttons.childCount);
+            Assert.Equal("base_blue", buttons.Find("3").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Null(buttons.Find("4").GetComponent<UnityEngine.UI.Image>().sprite);
+            play.Run("click 7", "wait 1");
+            Assert.True(System.IO.File.Exists(LevelFile(play, 7)));
+            Assert.Equal(7, Board.board.Info.Level);
+            Assert.Equal(7, Main.main.player.SaveData.Level);
+            Assert.Empty(Utils.ModalDialogs);
+
+            play.Run("click BoardEditor.SaveAs", "wait 1.5");
+            Assert.Equal("base_yellow", BoardEditor.instance.formSave.transform.Find("Buttons/7").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            play.Run("click BoardEditor.Close", "wait 0.5");
+            System.IO.File.Delete(LevelFile(play, 7));
+            play.Run("click BoardEditor.Save", "wait 0.5");
+            Assert.True(System.IO.File.Exists(LevelFile(play, 7)));
+        }
+    }
+
+    [Fact]
+    public void ALevelWrittenBySaveIsReadBackByLoadWithTheSameCellsTokensGoalsAndSettings()
+    {
+        using (var play = ToEditor())
+        {
+            play.Run("click btStone", "wait 0.1", "mouse down 3,3", "wait 0.1", "mouse up 3,3", "click btSpecial1", "wait 0.1", "mouse down 4,4", "wait 0.1", "mouse up 4,4");
+            play.Run("click btTab", "wait 0.1", "hold Mouse1", "mouse enter 5,5", "wait 0.1", "release Mouse1");
+            play.Run("click btMoreMovimentsLimit", "click token07", "click BoardEditor.ShowObjectives", "wait 1.5", "click btPlusStone", "click btPlusToken2", "click BoardEditor.Close", "wait 0.5");
+            play.Run("click BoardEditor.Save", "wait 1.5", "click 9", "wait 1");
+            var saved = Newtonsoft.Json.JsonConvert.SerializeObject(new BoardSaveLoad(Board.board));
+
+            play.Run("click BoardEditor.EditorNew", "wait 0.5");
+            Assert.Equal(-1, Board.board.Info.Level);
+            play.Run("click BoardEditor.Load", "wait 1.5");
+            var buttons = BoardEditor.instance.formLoad.transform.Find("Buttons");
+            Assert.Equal(new[] { "009" }, buttons.Cast<UnityEngine.Transform>().Select(b => b.name));
+            play.Run("click 009", "wait 1");
+            Assert.Equal(9, Board.board.Info.Level);
+            Assert.Equal(TipoToken.Stone, Board.board.Tabs[3, 3].Token.Info.TipoToken);
+            Assert.Equal(1, Board.board.Tabs[4, 4].TokenSpecial);
+            Assert.False(Board.board.Tabs[5, 5].Visible);
+            Assert.Equal(1, Board.board.Objectives.Stone.Qtde);
+            Assert.Equal(1, Board.board.Objectives.Token2.Qtde);
+            Assert.Contains("token07", Board.board.Info.AvailableTokens);
+            Assert.Equal(saved, Newtonsoft.Json.JsonConvert.SerializeObject(new BoardSaveLoad(Board.board)));
+        }
+    }
+
+    [Fact]
+    public void NextAndPriorSaveAndStepToTheNeighbouringLevel()
+    {
+        using (var play = ToEditor(p =>
+        {
+            Levels.Write(p.Folder, 1, Levels.NoLines(), 21, new System.Collections.Generic.Dictionary<string, (int, string)>());
+            Levels.Write(p.Folder, 2, Levels.NoLines(), 22, new System.Collections.Generic.Dictionary<string, (int, string)>());
+        }))
+        {
+            Assert.Equal(1, Board.board.Info.Level);
+            play.Run("click btMoreMovimentsLimit", "click BoardEditor.NextLevel", "wait 0.5");
+            Assert.Equal(2, Board.board.Info.Level);
+            Assert.Equal(22, Board.board.Info.MovementsLimit);
+            play.Run("click BoardEditor.NextLevel", "wait 0.5");
+            Assert.Equal(2, Board.board.Info.Level);
+            Assert.Equal(2, Main.main.player.SaveData.Level);
+            play.Run("click BoardEditor.PriorLevel", "wait 0.5");
+            Assert.Equal(1, Board.board.Info.Level);
+            Assert.Equal(22, Board.board.Info.MovementsLimit);
+        }
+    }
+
+    [Fact]
+    public void PlayTestSavesAndPlaysTheLevelAndBackToEditorReturns()
+    {
+        using (var play = ToEditor(p => Levels.Write(p.Folder, 1, Levels.NoLines(), 20, new System.Collections.Generic.Dictionary<string, (int, string)> { { "Token5", (99, "token05") } })))
+        {
+            System.IO.File.Delete(LevelFile(play, 1));
+            play.Run("click BoardEditor.Play", "wait 8");
+            Assert.True(System.IO.File.Exists(LevelFile(play, 1)));
+            Assert.Equal("level", UnityEngine.Application.loadedLevelName);
+            Assert.Equal(BoardStatus.bsPlaying, Board.board.Status);
+            Assert.True((bool)play.Show("Level.btBackToEditor.activeSelf"));
+            play.Run("click Level.BackToEditor", "wait 2");
+            Assert.Equal("editor", UnityEngine.Application.loadedLevelName);
+            Assert.Equal(1, Board.board.Info.Level);
+        }
+    }
+
+    [Fact]
+    public void PinchZoomsAndATwoFingerSwipePansTheCamera()
+    {
+        using (var play = ToEditor())
+        {
+            var camera = Object.FindObjectOfType<BoardCamera>();
+            play.Run("touch pinch 100");
+            Assert.Equal(1.2f, camera.selectedCamera.ZoomFactor, 3);
+            var before = camera.selectedCamera.transform.position;
+            play.Run("touch swipe 1 0");
+            Assert.Equal(before.x - 10, camera.selectedCamera.transform.position.x, 3);
+            play.Run("touch pinch -100");
+            Assert.Equal(1f, camera.selectedCamera.ZoomFactor, 3);
         }
     }
 }
