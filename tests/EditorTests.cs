@@ -9,7 +9,7 @@ using Xunit;
 public class EditorTests
 {
     /// <summary>The developer's build: the editor's button on the main menu, levels in the save folder; then the editor.</summary>
-    static Play ToEditor(System.Action<Play> before = null)
+    internal static Play ToEditor(System.Action<Play> before = null)
     {
         var play = new Play();
         play.Run("set MainConfig.LevelEditor true", "set MainConfig.ExternalLevels true");
@@ -22,7 +22,7 @@ public class EditorTests
         return play;
     }
 
-    static string LevelFile(Play play, int level) { return Path.Combine(play.Folder, "levels", level.ToString("000") + ".txt"); }
+    internal static string LevelFile(Play play, int level) { return Path.Combine(play.Folder, "levels", level.ToString("000") + ".txt"); }
 
     static void Paint(Play play, string tool, params string[] cells)
     {
@@ -187,18 +187,9 @@ public class EditorTests
 
 public class EditorFileTests
 {
-    static Play ToEditor(System.Action<Play> before = null)
-    {
-        var play = new Play();
-        play.Run("set MainConfig.LevelEditor true", "set MainConfig.ExternalLevels true");
-        if (before != null) before(play);
-        play.ToMenu();
-        play.CreateProfile("Aria");
-        play.Run("click MainMenu.LevelEditor", "wait 6");
-        return play;
-    }
+    static Play ToEditor(System.Action<Play> before = null) { return EditorTests.ToEditor(before); }
 
-    static string LevelFile(Play play, int level) { return System.IO.Path.Combine(play.Folder, "levels", level.ToString("000") + ".txt"); }
+    static string LevelFile(Play play, int level) { return EditorTests.LevelFile(play, level); }
 
     [Fact]
     public void SaveAsOffersAHundredSlotsMarkingTheSavedAndTheCurrentOneAndSaveWritesTheLevel()

@@ -90,9 +90,7 @@ public class HeroSkillTests
     {
         using (var play = new Play())
         {
-            var rows = Levels.NoLines();
-            rows[7] = "1 1 2 4 4 5 1 2";
-            rows[6] = "3 4 1 1 2 3 4 5";
+            var rows = Levels.OneSwapFromALine();
             Levels.Write(play.Folder, 5, rows, 30, new Dictionary<string, (int, string)> { { "Token5", (99, "token05") } });
             play.ToLevel(5, s => s.getHero(1).Unlocked = true, ownLevelFile: true);
             play.Swap("3,8", "3,7");

@@ -62,9 +62,7 @@ public class LevelPlayTests
     {
         using (var play = new Play())
         {
-            var rows = Levels.NoLines();
-            rows[7] = "1 1 2 4 4 5 1 2";
-            rows[6] = "3 4 1 1 2 3 4 5";
+            var rows = Levels.OneSwapFromALine();
             Levels.Write(play.Folder, 5, rows, 20, new Dictionary<string, (int, string)> { { "Token1", (9, "token01") } }, new[] { 50, 80, 100000 });
             play.ToLevel(5, ownLevelFile: true);
             var goal = LevelObjectives.instance.Objectives.Single();
@@ -107,9 +105,7 @@ public class LevelPlayTests
     {
         using (var play = new Play())
         {
-            var rows = Levels.NoLines();
-            rows[7] = "1 1 2 4 4 5 1 2";
-            rows[6] = "3 4 1 1 2 3 4 5";
+            var rows = Levels.OneSwapFromALine();
             Levels.Write(play.Folder, 5, rows, 20, new Dictionary<string, (int, string)> { { "Token5", (99, "token05") } });
             play.ToLevel(5, ownLevelFile: true);
             Assert.False(LevelInterface.instance.HintArrow.gameObject.activeSelf);

@@ -64,4 +64,13 @@ public static class Levels
         }
         return rows;
     }
+
+    /// <summary>The no-lines board with one swap, (3,8) with (3,7), that makes a line of three token01s in the bottom row.</summary>
+    public static string[] OneSwapFromALine()
+    {
+        var rows = NoLines();
+        rows[7] = "1 1 2 4 4 5 1 2";
+        rows[6] = "3 4 1 1 2 3 4 5";
+        return rows;
+    }
 }

@@ -47,7 +47,7 @@ public class PowerUpTests
     public void PowerUpsChargeFromClearedTokens()
     {
         using (var play = AtLevel(5, s => { var p = new PowerUpSave { PowerUp = LevelPowerUps.Sword, Unlocked = true }; s.PowerUp.Add(p); },
-            Levels.NoLines().Take(6).Concat(new[] { "3 4 1 1 2 3 4 5", "1 1 2 4 4 5 1 2" }).ToArray()))
+            Levels.OneSwapFromALine()))
         {
             play.Swap("3,8", "3,7");
             play.Run("wait 3");
