@@ -127,7 +127,6 @@ namespace DG.Tweening
     }
 
     public class Tweener : Tween { }
-    public sealed class Sequence : Tween { }
 
     public static class DOTween
     {

@@ -6,15 +6,12 @@ using UnityEngine;
 namespace TMPro
 {
     public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64 }
-    public enum TextAlignmentOptions { Left, Center, Right }
 
     public class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
         public string text = "";
         public FontStyles fontStyle;
-        public float fontSize = 36;
         public int maxVisibleCharacters = 99999;
-        public TextAlignmentOptions alignment;
 
         /// <summary>Puts the numbers into {0}, {1} (or {0:N} with N decimals) as TextMeshPro does.</summary>
         public void SetText(string format, float arg0, float arg1 = 0, float arg2 = 0)

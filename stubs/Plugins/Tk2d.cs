@@ -21,7 +21,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
 public class tk2dSprite : tk2dBaseSprite { }
 public class tk2dClippedSprite : tk2dBaseSprite { public Rect ClipRect = new Rect(0, 0, 1, 1); }
-public class tk2dSlicedSprite : tk2dBaseSprite { public Vector2 dimensions; }
 
 public class tk2dUIItem : MonoBehaviour
 {

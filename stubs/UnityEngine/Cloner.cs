@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent)
         {
             var source = GameObjectOf(original);
-            if (source == null) return original is ScriptableObject ? original.ShallowCopy() : original;
+            if (source == null) return original;
             var map = new Dictionary<Object, Object>();
             var order = new List<GameObject>();
             var root = CloneTree(source, map, order);

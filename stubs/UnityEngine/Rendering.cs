@@ -8,11 +8,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public Material material = new Material();
     }
 
-    public class Material : Object { public Color color = Color.white; public Texture mainTexture; }
 
     public class MeshRenderer : Renderer { }
 
@@ -20,7 +17,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Texture : Object { public int width = 2, height = 2; }
@@ -53,8 +49,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default) { this.width = width; this.height = height; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -66,20 +60,12 @@ namespace UnityEngine
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
         }
-        public Rect textureRect { get { return rect; } }
     }
 
     public class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
-        public float orthographicSize = 5;
-        public bool orthographic = true;
-        public float fieldOfView = 60;
-        public Color backgroundColor = Color.black;
         public RenderTexture targetTexture;
-        public int cullingMask = -1;
-        public float depth;
-        public Rect rect = new Rect(0, 0, 1, 1);
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x, p.y, 0) + transform.position - new Vector3(Screen.width / 2f, Screen.height / 2f, 0); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p - transform.position + new Vector3(Screen.width / 2f, Screen.height / 2f, 0); }
         public void Render() { }
@@ -90,32 +76,21 @@ namespace UnityEngine
     {
         float playedAt = float.NegativeInfinity;
         public bool isPlaying { get { return loop ? playedAt > float.NegativeInfinity : Time.time < playedAt + duration; } }
-        public bool isStopped { get { return !isPlaying; } }
         public bool loop;
         public float duration = 1;
         public uint randomSeed;
-        public Color startColor = Color.white;
-        public float startSize = 1;
-        public bool playOnAwake = true;
         public int particleCount { get { return isPlaying ? 1 : 0; } }
         public bool IsAlive(bool withChildren = true) { return isPlaying; }
         public void Play() { playedAt = Time.time; }
         public void Play(bool withChildren) { Play(); }
         public void Stop() { playedAt = float.NegativeInfinity; }
         public void Stop(bool withChildren) { Stop(); }
-        public void Clear() { }
-        public void Emit(int count) { }
-        public void Simulate(float t) { }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
-        public float scaleFactor = 1;
     }
 
     public class CanvasGroup : Component
@@ -136,19 +111,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         public Vector3 center;
         internal override Vector3 Size { get { var s = transform.lossyScale; return new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)); } }
-    }
-    public class Collider2D : Behaviour { public bool isTrigger; }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; public Vector2 offset; }
-
-    public class AudioClip : Object { }
-    public class AudioSource : Behaviour
-    {
-        public AudioClip clip;
-        public float volume = 1;
-        public bool loop;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 }
 

@@ -9,12 +9,6 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public class SerializeField : Attribute { }
     public class ExecuteInEditMode : Attribute { }
-    public class HideInInspector : Attribute { }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     public static class Debug
     {
@@ -37,9 +31,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string persistentDataPath { get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); } }
         /// <summary>Nothing is opened here: the stand-in prints what a browser would be given.</summary>
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
         public static void Quit() { Console.WriteLine("Quit"); Engine.QuitRequested = true; }
@@ -68,11 +60,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static int frameCount { get { return Engine.Frame; } }
         internal static void BeginFrame()
         {
             deltaTime = FrameTime * timeScale;
@@ -106,9 +94,7 @@ namespace UnityEngine
         public static bool touchSupported;
         public static List<Touch> touches = new List<Touch>();
         public static int touchCount { get { return touches.Count; } }
-        public static Touch GetTouch(int i) { return touches[i]; }
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         /// <summary>Presses a key; with once it is released after one frame.</summary>
         public static void Press(KeyCode k, bool once = true)
@@ -139,7 +125,6 @@ namespace UnityEngine
         }
         public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
         public static bool GetMouseButton(int b) { return held.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonDown(int b) { return down.Contains(KeyCode.Mouse0 + b); }
         public static bool GetMouseButtonUp(int b) { return up.Contains(KeyCode.Mouse0 + b); }
         public static float GetAxis(string axis) { return 0; }
     }
@@ -173,10 +158,7 @@ namespace UnityEngine
             if (!layers.Contains(name)) layers.Add(name);
             return layers.IndexOf(name);
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Count ? layers[layer] : ""; }
     }
-
-    public class ScriptableObject : Object { }
 
     /// <summary>Only file: paths are read; nothing is fetched from a network.</summary>
     public class WWW : CustomYieldInstruction

@@ -82,11 +82,7 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
-        public void SetAllDirty() { }
     }
     public class MaskableGraphic : Graphic { }
 
@@ -94,31 +90,16 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite;
         public float fillAmount = 1;
-        public bool preserveAspect;
         public Type type;
-        public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
-    public class Text : MaskableGraphic { public string text = ""; public int fontSize = 14; }
-    public class Mask : Behaviour { }
-    public class Outline : Behaviour { }
-    public class Shadow : Behaviour { }
-    public class LayoutElement : Behaviour { }
-    public class ContentSizeFitter : Behaviour { }
-    public class GridLayoutGroup : Behaviour { }
-    public class HorizontalLayoutGroup : Behaviour { }
-    public class VerticalLayoutGroup : Behaviour { }
-    public class CanvasScaler : Behaviour { }
-    public class GraphicRaycaster : Behaviour { }
+
+    public class RawImage : MaskableGraphic { public Texture texture; }
 
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public bool IsInteractable() { return interactable; }
         public void Select() { }
     }
 
@@ -133,7 +114,6 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group;
-        public Graphic graphic;
         bool value;
         public bool isOn
         {
@@ -155,9 +135,6 @@ namespace UnityEngine.UI
         {
             foreach (var t in FindObjectsOfType<Toggle>().Where(t => t.group == this && t != on)) t.isOn = false;
         }
-        public IEnumerable<Toggle> ActiveToggles() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.isOn); }
-        public bool AnyTogglesOn() { return ActiveToggles().Any(); }
-        public void SetAllTogglesOff() { foreach (var t in ActiveToggles().ToArray()) t.isOn = false; }
     }
 
     public class Slider : Selectable
@@ -172,13 +149,12 @@ namespace UnityEngine.UI
             get { return current; }
             set
             {
-                var v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
+                var v = Mathf.Clamp(wholeNumbers ? (float)Math.Round(value) : value, minValue, maxValue);
                 if (v == current) return;
                 current = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); } }
     }
 
     public class InputField : Selectable
@@ -205,18 +181,13 @@ namespace UnityEngine.UI
         /// <summary>What typing into the field does: the text changes, then the edit ends.</summary>
         public void Type(string value) { isFocused = true; text = value; isFocused = false; onEndEdit.Invoke(text); }
         public void ActivateInputField() { isFocused = true; }
-        public void DeactivateInputField() { isFocused = false; }
     }
 
     public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true, vertical = true;
         public Vector2 normalizedPosition;
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
-        public Vector2 velocity;
         public void OnBeginDrag(PointerEventData eventData) { }
         public void OnDrag(PointerEventData eventData)
         {
@@ -229,7 +200,6 @@ namespace UnityEngine.UI
             if (content == null) return;
             content.anchoredPosition += new Vector2(horizontal ? eventData.scrollDelta.x : 0, vertical ? eventData.scrollDelta.y : 0);
         }
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 }
 
@@ -240,7 +210,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -255,7 +224,6 @@ namespace UnityEngine.EventSystems
         public Vector2 scrollDelta;
         public InputButton button;
         public GameObject pointerEnter;
-        public GameObject pointerDrag;
         public GameObject pointerPress;
         public Camera pressEventCamera;
         public PointerEventData(EventSystem eventSystem) { }
@@ -280,10 +248,8 @@ namespace UnityEngine.EventSystems
         }
         /// <summary>The host sets the object under the pointer; a UI object there blocks clicks on the world.</summary>
         public static GameObject pointerOver;
-        public GameObject currentSelectedGameObject;
         public bool sendNavigationEvents = true;
         public bool IsPointerOverGameObject() { return pointerOver != null && pointerOver.GetComponent<RectTransform>() != null; }
         public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
-        public void SetSelectedGameObject(GameObject g) { currentSelectedGameObject = g; }
     }
 }
