@@ -27,6 +27,12 @@ namespace Host
             return g;
         }
 
+        /// <summary>A UI canvas, the root that the scene's UI objects hang under.</summary>
+        public static Canvas Canvas(string name, Transform parent = null)
+        {
+            return UIObj(name, parent).AddComponent<Canvas>();
+        }
+
         public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
         {
             var ui = typeof(Graphic).IsAssignableFrom(typeof(T)) || typeof(Selectable).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(RectTransform)

@@ -41,8 +41,7 @@ namespace Host
         {
             var board = Board(false);
             var level = Build.Obj("Level").AddComponent<global::Level>();
-            var canvas = Build.Add<Canvas>("CanvasFront");
-            canvas.gameObject.AddComponent<RectTransform>();
+            var canvas = Build.Canvas("CanvasFront");
             LevelInterfaceObject(canvas.transform, board, level);
             level.btBackToEditor = Build.Button("btBackToEditor", canvas.transform, level, "BackToEditor").gameObject;
             Build.Fill(level);

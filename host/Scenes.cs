@@ -33,8 +33,7 @@ namespace Host
             var main = root.AddComponent<Main>();
             main.MainConfig = config;
             main.SaveData = new SaveData();
-            config.Canvas = Build.Add<Canvas>("Canvas", root.transform);
-            config.Canvas.gameObject.AddComponent<RectTransform>();
+            config.Canvas = Build.Canvas("Canvas", root.transform);
             config.Black = Build.Add<Image>("Black", config.Canvas.transform, false);
             config.Black.color = Color.black;
             config.BuildVersion = Build.Add<TextMeshProUGUI>("BuildVersion", config.Canvas.transform);
@@ -63,8 +62,7 @@ namespace Host
 
         static void MainMenuScene()
         {
-            var canvas = Build.Add<Canvas>("Canvas");
-            canvas.gameObject.AddComponent<RectTransform>();
+            var canvas = Build.Canvas("Canvas");
             var menu = Build.Add<RectTransform>("MainMenu", canvas.transform).gameObject.AddComponent<MainMenu>();
             var t = menu.transform;
             menu.framePlay = Build.Add<RectTransform>("framePlay", t);
@@ -146,8 +144,7 @@ namespace Host
         /// <summary>The world map: 100 level buttons under Content, and the forms that Map's fields name, each with its Dialog.</summary>
         static void MapScene()
         {
-            var canvas = Build.Add<Canvas>("Canvas");
-            canvas.gameObject.AddComponent<RectTransform>();
+            var canvas = Build.Canvas("Canvas");
             var map = Build.Add<RectTransform>("Map", canvas.transform).gameObject.AddComponent<Map>();
             var t = map.transform;
             map.ScrollView = Build.Add<RectTransform>("ScrollView", t);

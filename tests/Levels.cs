@@ -73,4 +73,13 @@ public static class Levels
         rows[6] = "3 4 1 1 2 3 4 5";
         return rows;
     }
+
+    /// <summary>Puts a cell's character at column c, row r (both from 0) of the rows.</summary>
+    public static string[] Put(string[] rows, int c, int r, string cell)
+    {
+        var cells = rows[r].Split(' ');
+        cells[c] = cell;
+        rows[r] = string.Join(" ", cells);
+        return rows;
+    }
 }

@@ -34,11 +34,7 @@ public class SpecialsTests
     {
         using (var play = new Play())
         {
-            var rows = Levels.NoLines();
-            var row = rows[3].Split(' ');
-            row[3] = "+0";
-            rows[3] = string.Join(" ", row);
-            Levels.Write(play.Folder, 5, rows, 20, Goal);
+            Levels.Write(play.Folder, 5, Levels.Put(Levels.NoLines(), 3, 3, "+0"), 20, Goal);
             play.ToLevel(5, ownLevelFile: true);
             Assert.Equal(TipoToken.OnboardPowerUp01, play.TokenAt(4, 4).Info.TipoToken);
             play.Run("mouse down 4,4", "mouse up 4,4", "mouse down 4,4", "mouse up 4,4", "wait 4");
@@ -53,11 +49,7 @@ public class SpecialsTests
     {
         using (var play = new Play())
         {
-            var rows = Levels.NoLines();
-            var row = rows[5].Split(' ');
-            row[4] = "+1";
-            rows[5] = string.Join(" ", row);
-            Levels.Write(play.Folder, 5, rows, 20, Goal);
+            Levels.Write(play.Folder, 5, Levels.Put(Levels.NoLines(), 4, 5, "+1"), 20, Goal);
             play.ToLevel(5, ownLevelFile: true);
             play.Swap("5,6", "5,5");
             play.Run("wait 5");
