@@ -59,13 +59,14 @@ namespace Host
             return t;
         }
 
-        /// <summary>A dialog: hidden, with its Dialog, its Black image and the script that handles it, on one object.</summary>
+        /// <summary>A dialog: hidden, with its Dialog, its Black image (with the CanvasGroup that fades it) and the script that handles it, on one object.</summary>
         public static T Dialog<T>(string name, Transform parent) where T : Component
         {
             var g = UIObj(name, parent, false);
             var d = g.AddComponent<Dialog>();
             d.Black = Add<Image>("Black", g.transform);
             d.Black.color = new Color(0, 0, 0, 0);
+            d.BlackCanvasGroup = d.Black.gameObject.AddComponent<CanvasGroup>();
             return typeof(T) == typeof(Dialog) ? (T)(Component)d : g.AddComponent<T>();
         }
 

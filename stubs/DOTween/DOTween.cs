@@ -141,7 +141,10 @@ namespace DG.Tweening
 
         static void Tick()
         {
-            foreach (var t in tweens.ToArray()) t.Update(Time.deltaTime);
+            // As DOTween's safe mode: a tween that throws is logged once and dropped, and the others play on.
+            foreach (var t in tweens.ToArray())
+                try { t.Update(Time.deltaTime); }
+                catch (Exception e) { t.killed = true; Engine.Log(e); }
             tweens.RemoveAll(t => t.killed);
         }
 
