@@ -70,6 +70,12 @@ namespace Host
             return typeof(T) == typeof(Dialog) ? (T)(Component)d : g.AddComponent<T>();
         }
 
+        /// <summary>Blank placeholder sprites under the names that the scripts look them up by.</summary>
+        public static Sprite[] Sprites(System.Collections.Generic.IEnumerable<string> names)
+        {
+            return names.Select(n => new Sprite { name = n }).ToArray();
+        }
+
         /// <summary>Gives every empty art or label field of a script a blank placeholder child named after the field.</summary>
         public static T Fill<T>(T script) where T : Component
         {

@@ -41,7 +41,7 @@ namespace Host
                     case "touch": Touch(arg1, rest); break;
                     case "set": Set(arg1, rest); break;
                     case "show": Console.WriteLine(Show(Resolve(arg1))); break;
-                    case "quit": return false;
+                    case "quit": Application.Quit(); return false;
                     default: Console.WriteLine("unknown command: " + parts[0]); break;
                 }
             }
@@ -176,7 +176,7 @@ namespace Host
             if (control != null) { Press(control, handler); return; }
             if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
             var target = Instance(type);
-            if (target == null) throw new ArgumentException("no " + type.Name + " in the scene");
+            if (target == null || !((Component)target).gameObject.activeInHierarchy) throw new ArgumentException("no active " + type.Name + " in the scene");
             var m = type.GetMethods(Members).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).FirstOrDefault();
             if (m == null) throw new ArgumentException(type.Name + " has no method " + method);
             var ps = m.GetParameters();
@@ -185,16 +185,27 @@ namespace Host
             if (result is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
         }
 
+        static bool Under(Transform t, Transform dialog)
+        {
+            for (; t != null; t = t.parent) if (t == dialog) return true;
+            return false;
+        }
+
         static bool Enabled(Component control)
         {
             return control is Selectable s ? s.interactable : control is tk2dUIItem item && item.enabled;
         }
 
-        /// <summary>A press on a control: a button fires, a toggle flips (one that is on in its group stays on), a 2D Toolkit item is clicked.</summary>
+        /// <summary>
+        /// A press on a control: a button fires, a toggle flips (one that is on in its group stays on), a 2D Toolkit item is clicked.
+        /// A UI control outside the topmost open dialog is under that dialog's full-screen Black image, which catches the click.
+        /// </summary>
         static void Press(Component control, string name)
         {
             if (control == null) throw new ArgumentException(name + " is no button or toggle");
             if (control is tk2dUIItem ? !tk2dUIManager.Instance.enabled : InputBlocked()) { Console.WriteLine("input blocked"); return; }
+            var top = Dialogs.Modals.LastOrDefault();
+            if (!(control is tk2dUIItem) && top != null && !Under(control.transform, top.transform)) { Console.WriteLine("blocked by " + top.name); return; }
             if (!Enabled(control)) { Console.WriteLine("disabled: " + control.name); return; }
             if (control is Button b) b.onClick.Invoke();
             else if (control is Toggle t) { if (!t.isOn || t.group == null || t.group.allowSwitchOff) t.isOn = !t.isOn; }

@@ -32,7 +32,7 @@ namespace Host
             board.CameraBackground = Build.Add<tk2dCamera>("CameraBackground");
             board.Foco = Build.Obj("Foco", board.transform);
             board.Foco.AddComponent<MeshRenderer>();
-            for (var i = 1; i <= 32; i++) board.LevelItemsSprites.Add(new Sprite { name = "item_" + i.ToString("00") });
+            board.LevelItemsSprites.AddRange(Build.Sprites(Scenes.ItemSprites.Concat(Scenes.TokenSprites)));
             Pool(board.transform);
             return Build.Fill(board);
         }
@@ -83,6 +83,7 @@ namespace Host
 
             ui.HintArrow = Build.Fill(Build.Obj("HintArrow", board.transform, false).AddComponent<HintArrow>());
             ui.labelNoValidMoves = Build.Add<TextMeshProUGUI>("labelNoValidMoves", t, false);
+            ui.labelNoValidMoves.text = I2.Loc.LocalizationManager.GetTermTranslation("novalidmoves");
             ui.Ysellian = Build.Add<RectTransform>("Ysellian", t, false).gameObject.AddComponent<Ysellian>();
             ui.Ysellian.Dialog = Build.Dialog<Dialog>("YsellianDialog", ui.Ysellian.transform);
             Build.Fill(ui.Ysellian);
@@ -106,6 +107,7 @@ namespace Host
             Build.Button("btRestart", ui.formMenu.transform, ui, "RestartLevel");
             Build.Button("btOptions", ui.formMenu.transform, ui, "ShowOptions");
             var help = Build.Obj("cbShowHelp", ui.formMenu.transform).AddComponent<tk2dUIToggleButton>();
+            help.IsOn = true;
             help.sendMessageOnToggle.AddPersistentValueListener(ui, "ChangeShowHelp");
             Build.Button("btMap", ui.formMenu.transform, ui, "BackToMap");
             Build.Button("btMainMenu", ui.formMenu.transform, ui, "MainMenu");

@@ -14,6 +14,7 @@ namespace Host
             string line;
             while ((line = input.ReadLine()) != null)
                 if (!Commands.Run(line)) break;
+            if (!UnityEngine.Engine.QuitRequested) UnityEngine.Application.Quit();
             return 0;
         }
     }

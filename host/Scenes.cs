@@ -13,6 +13,12 @@ namespace Host
 {
     public static class Scenes
     {
+        /// <summary>The names under which the scripts look up the goals' sprites: tokens, then obstacles and the rest.</summary>
+        public static readonly string[] TokenSprites = Enumerable.Range(1, 7).Select(i => "token" + i.ToString("00")).ToArray();
+        public static readonly string[] GoalSprites = TokenSprites.Concat(new[] { "chest_closed", "chain", "crystal", "ice_01", "lava_01", "metal1", "stone_01", "thing_01" }).ToArray();
+        /// <summary>The quests' ingredients, item_01 to item_32.</summary>
+        public static readonly string[] ItemSprites = Enumerable.Range(1, 32).Select(i => "item_" + i.ToString("00")).ToArray();
+
         public static void Register()
         {
             Engine.RegisterScene("boot", Boot);
@@ -38,6 +44,7 @@ namespace Host
             config.Black.color = Color.black;
             config.BuildVersion = Build.Add<TextMeshProUGUI>("BuildVersion", config.Canvas.transform);
             config.Publisher = Publisher.GarriTix;
+            config.GameSprites.AddRange(Build.Sprites(GoalSprites.Append("gold_tile")));
             config.ExternalLevels = false;
             var events = Build.Add<EventSystem>("EventSystem", root.transform);
             events.gameObject.AddComponent<StandaloneInputModule>();
@@ -161,7 +168,8 @@ namespace Host
             map.btPlay = (RectTransform)Build.Button("btPlay", t, map, "Play").transform;
             Build.Button("btMenu", t, map, "Menu");
             Build.Button("btQuests", t, map, "Quests");
-            foreach (var ingredient in Enumerable.Range(1, 32)) map.QuestSprites.Add(new Sprite { name = "item_" + ingredient.ToString("00") });
+            Build.Button("btMapOptions", t, map, "Options");
+            map.QuestSprites.AddRange(Build.Sprites(ItemSprites));
 
             map.formMenu = Build.Dialog<Dialog>("formMenu", t);
             var menu = map.formMenu.gameObject.AddComponent<formMenu>();
@@ -213,8 +221,7 @@ namespace Host
             var hero = Build.Dialog<HeroSelection>("formHero", parent);
             for (var i = 1; i <= 5; i++) hero.HeroesList.Add(Build.Add<Image>("Hero0" + i, hero.transform));
             hero.ObjectiveBar = Build.Add<RectTransform>("ObjectiveBar", hero.transform);
-            foreach (var goal in new[] { "token01", "token02", "token03", "token04", "token05", "token06", "token07", "chest_closed", "chain", "crystal", "ice_01", "lava_01", "metal1", "stone_01", "thing_01" })
-                hero.SpriteList.Add(new Sprite { name = goal });
+            hero.SpriteList.AddRange(Build.Sprites(GoalSprites));
             hero.formHeroUnlocked = Build.Dialog<Dialog>("formHeroUnlocked", parent);
             hero.labelHeroUnlocked = Build.Add<TextMeshProUGUI>("labelHeroUnlocked", hero.formHeroUnlocked.transform);
             OkEscape(hero.formHeroUnlocked, Build.Button("btOk", hero.formHeroUnlocked.transform, hero.formHeroUnlocked, "CloseDialog"), null);

@@ -272,6 +272,7 @@ public class EditorFileTests
         using (var play = ToEditor(p => Levels.Write(p.Folder, 1, Levels.NoLines(), 20, new System.Collections.Generic.Dictionary<string, (int, string)> { { "Token5", (99, "token05") } })))
         {
             System.IO.File.Delete(LevelFile(play, 1));
+            Main.main.player.SaveData.ShowHelp = false;
             play.Run("click BoardEditor.Play", "wait 8");
             Assert.True(System.IO.File.Exists(LevelFile(play, 1)));
             Assert.Equal("level", UnityEngine.Application.loadedLevelName);

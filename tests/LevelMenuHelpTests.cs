@@ -22,8 +22,6 @@ public class LevelMenuHelpTests
             play.Run("click LevelInterface.ShowOptions", "wait 1");
             Assert.Equal(new[] { "formOptions" }, play.Modals);
             play.Run("key Escape", "wait 1", "click LevelInterface.Menu", "wait 1", "click cbShowHelp");
-            Assert.True(Main.main.player.SaveData.ShowHelp);
-            play.Run("click cbShowHelp");
             Assert.False(Main.main.player.SaveData.ShowHelp);
             Board.board.Statistics.Movements = 3;
             play.Run("click LevelInterface.RestartLevel", "wait 8");

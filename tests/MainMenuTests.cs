@@ -4,6 +4,16 @@ using Xunit;
 public class MainMenuTests
 {
     [Fact]
+    public void TheOpenCreatePlayerDialogCatchesAClickOnTheMenuUnderIt()
+    {
+        using (var play = new Play().ToMenu())
+        {
+            play.Run("click MainMenu.Options", "wait 1");
+            Assert.Equal(new[] { "formCreatePlayer" }, play.Modals);
+        }
+    }
+
+    [Fact]
     public void CreatingAProfileRefusesABlankOrTakenNameThenMakesItActiveAndAsksTheGameMode()
     {
         using (var play = new Play().ToMenu())
@@ -22,7 +32,7 @@ public class MainMenuTests
             Assert.True(File.Exists(play.SaveFile));
             Assert.Equal("Welcome, Aria!", play.Show("MainMenu.edWelcome.text"));
 
-            play.Run("click formGameMode.Ok", "wait 1", "click MainMenu_Players.New", "wait 1");
+            play.Run("click formGameMode.Ok", "wait 1", "click MainMenu.ChangePlayer", "wait 1", "click MainMenu_Players.New", "wait 1");
             play.Run("type interfaceCreatePlayer.edName Aria", "click interfaceCreatePlayer.CreatePlayOk", "wait 1");
             Assert.Equal("A player named Aria already exists.", play.Show("formError.message.text"));
             Assert.Single(Main.main.SaveData.playerList);

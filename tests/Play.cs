@@ -16,6 +16,8 @@ public class Play : IDisposable
     public Play(bool boot = true)
     {
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
+        // As in the editor, where the game's quit leaves the process running.
+        Application.isEditor = true;
         if (boot) Start();
     }
 
@@ -89,7 +91,8 @@ public class Play : IDisposable
     {
         for (var t = 0f; t < seconds; t += 0.5f)
         {
-            if (Dialogs.Modals.Count > 0 && !Engine.Errors.Any()) Run(Modals.Last() == "formDialog" ? "click formDialog.NextDialog" : "key Escape");
+            if (Dialogs.Modals.Count > 0 && !Engine.Errors.Any())
+                Run(Modals.Last() == "formDialog" ? "click formDialog.NextDialog" : Dialogs.Modals.Last().EscapeButton != null ? "key Escape" : "key Return");
             Run("wait 0.5");
         }
     }

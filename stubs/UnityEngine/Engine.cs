@@ -151,7 +151,7 @@ namespace UnityEngine
             if (!(c is Transform)) c.gameObject.components.Remove(c);
         }
 
-        static MonoBehaviour[] Behaviours()
+        internal static MonoBehaviour[] Behaviours()
         {
             var list = new List<MonoBehaviour>();
             foreach (var g in Objects.ToArray())

@@ -34,7 +34,13 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         /// <summary>Nothing is opened here: the stand-in prints what a browser would be given.</summary>
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
-        public static void Quit() { Console.WriteLine("Quit"); Engine.QuitRequested = true; }
+        /// <summary>Ends the host's loop, first sending OnApplicationQuit to the scripts as Unity does.</summary>
+        public static void Quit()
+        {
+            Console.WriteLine("Quit");
+            Engine.QuitRequested = true;
+            foreach (var b in Engine.Behaviours()) Engine.SafeSend(b, "OnApplicationQuit");
+        }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
     }
