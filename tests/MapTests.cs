@@ -57,10 +57,26 @@ public class MapTests
             Assert.Equal(new[] { "formHero" }, play.Modals);
             var selection = HeroSelection.FindObjectOfType<HeroSelection>();
             Assert.Equal("Level 1", selection.labelTitle.text);
-            Assert.Equal(2, selection.ObjectiveBar.childCount);
+            Assert.Equal(3, selection.ObjectiveBar.childCount);
             Assert.Equal("10", selection.ObjectiveBar.GetChild(0).GetChild(2).GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.True(selection.Star2.gameObject.activeSelf);
             Assert.False(selection.Star3.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheSorceresssLevelOpensHeroSelectionWithItsGoalsAndStartsOnItsShippedBoard()
+    {
+        using (var play = new Play().ToMap(s => { s.UnlockedLevel = 10; s.Level = 10; s.getHero(1).Unlocked = true; for (var i = 1; i <= 10; i++) s.PlayerDialog.Dialogs.Add("dialog" + i); }))
+        {
+            play.CloseMapForms(6);
+            play.Run("click Map.Play", "wait 1");
+            Assert.Equal(2, HeroSelection.FindObjectOfType<HeroSelection>().ObjectiveBar.childCount);
+            play.Run("wait 2", "key Return", "wait 1", "click HeroSelection.Play", "wait 8");
+            Assert.Equal("level", Application.loadedLevelName);
+            Assert.Equal(10, Board.board.Info.Level);
+            Assert.Equal(4, Board.board.Objectives.Chest.Qtde);
+            Assert.Equal(4, Board.board.TokenList.Count(t => t.PresoPattern == "chain"));
         }
     }
 
