@@ -44,7 +44,7 @@ public class EditorLoadLevel : MonoBehaviour
 
 			btn.GetComponent<UnityEngine.UI.Image>().sprite = base_blue;
 
-			if (Board.board.Info.Level.ToString() == filename)
+			if (Board.board.Info.Level.ToString("000") == filename)
 			{
 				btn.GetComponent<UnityEngine.UI.Image>().sprite = base_yellow;
 			}
