@@ -155,7 +155,8 @@ namespace Host
 
         /// <summary>
         /// A click on the control wired to Type.Method: a button or toggle in the scene that calls it is pressed (not while the
-        /// game blocks input, nor when the control is disabled); with no such control the handler is called on the active instance.
+        /// game blocks input, nor when the control is disabled); a handler whose controls are all hidden is not reached, and one
+        /// that no control calls is called on the active instance.
         /// </summary>
         static void Click(string handler, string arg)
         {
@@ -168,12 +169,13 @@ namespace Host
             var dot = handler.LastIndexOf('.');
             var type = FindType(handler.Substring(0, dot));
             var method = handler.Substring(dot + 1);
-            var controls = Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>())
-                .Where(c => Calls(c, type, method)).ToList();
+            var wired = Engine.AllObjects.SelectMany(g => g.GetComponents<Component>()).Where(c => Calls(c, type, method)).ToList();
+            var controls = wired.Where(c => c.gameObject.activeInHierarchy).ToList();
             // Where several controls call the handler, the one on the topmost open dialog is the one a player sees.
             controls = controls.OrderByDescending(c => { var d = c.GetComponentInParent<Dialog>(); return d == null ? -1 : Dialogs.Modals.IndexOf(d); }).ToList();
             var control = controls.FirstOrDefault(Enabled) ?? controls.FirstOrDefault();
             if (control != null) { Press(control, handler); return; }
+            if (wired.Count > 0) { Console.WriteLine("hidden: " + wired[0].name); return; }
             if (InputBlocked()) { Console.WriteLine("input blocked"); return; }
             var target = Instance(type);
             if (target == null || !((Component)target).gameObject.activeInHierarchy) throw new ArgumentException("no active " + type.Name + " in the scene");

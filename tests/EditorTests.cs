@@ -196,7 +196,7 @@ public class EditorFileTests
     {
         using (var play = ToEditor(p => Levels.Write(p.Folder, 3, Levels.NoLines(), 20, new System.Collections.Generic.Dictionary<string, (int, string)>())))
         {
-            play.Run("click BoardEditor.EditorNew", "click BoardEditor.Save", "wait 1.5");
+            play.Run("click BoardEditor.SaveAs", "wait 1.5");
             var buttons = BoardEditor.instance.formSave.transform.Find("Buttons");
             Assert.Equal(100, buttons.childCount);
             Assert.Equal("base_blue", buttons.Find("3").GetComponent<UnityEngine.UI.Image>().sprite.name);
@@ -224,7 +224,7 @@ public class EditorFileTests
             play.Run("click btStone", "wait 0.1", "mouse down 3,3", "wait 0.1", "mouse up 3,3", "click btSpecial1", "wait 0.1", "mouse down 4,4", "wait 0.1", "mouse up 4,4");
             play.Run("click btTab", "wait 0.1", "hold Mouse1", "mouse enter 5,5", "wait 0.1", "release Mouse1");
             play.Run("click btMoreMovimentsLimit", "click token07", "click BoardEditor.ShowObjectives", "wait 1.5", "click btPlusStone", "click btPlusToken2", "click BoardEditor.Close", "wait 0.5");
-            play.Run("click BoardEditor.Save", "wait 1.5", "click 9", "wait 1");
+            play.Run("click BoardEditor.SaveAs", "wait 1.5", "click 9", "wait 1");
             var saved = Newtonsoft.Json.JsonConvert.SerializeObject(new BoardSaveLoad(Board.board));
 
             play.Run("click BoardEditor.EditorNew", "wait 0.5");

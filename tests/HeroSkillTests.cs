@@ -36,7 +36,7 @@ public class HeroSkillTests
             Levels.Write(play.Folder, 2, Levels.OneSwapFromALine(), 20, new Dictionary<string, (int, string)> { { "Token5", (99, "token05") } });
             play.ToLevel(1, s => s.Help.Clear(), ownLevelFile: true);
             play.Swap("3,1", "3,2");
-            play.Run("wait 12", "click Level.BackToEditor", "wait 6");
+            play.Run("wait 16", "click Level.BackToEditor", "wait 6");
             play.CloseMapForms();
             play.Run("click Map.Play", "wait 1", "click HeroSelection.Play", "wait 10");
             Assert.Equal(new[] { "FormHeroUnlocked" }, play.Modals);
