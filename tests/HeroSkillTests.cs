@@ -29,13 +29,10 @@ public class HeroSkillTests
     {
         using (var play = new Play())
         {
-            var won = Levels.NoLines();
-            won[0] = "1 1 2 4 5 2 3 4";
-            won[1] = "3 4 1 5 2 3 4 5";
-            Levels.Write(play.Folder, 1, won, 20, new Dictionary<string, (int, string)> { { "Token1", (3, "token01") } });
+            Levels.Write(play.Folder, 1, Levels.OneSwapFromALine(), 20, new Dictionary<string, (int, string)> { { "Token1", (3, "token01") } });
             Levels.Write(play.Folder, 2, Levels.OneSwapFromALine(), 20, new Dictionary<string, (int, string)> { { "Token5", (99, "token05") } });
             play.ToLevel(1, s => s.Help.Clear(), ownLevelFile: true);
-            play.Swap("3,1", "3,2");
+            play.Swap("3,8", "3,7");
             play.Run("wait 16", "click Level.BackToEditor", "wait 6");
             play.CloseMapForms();
             play.Run("click Map.Play", "wait 1", "click HeroSelection.Play", "wait 10");
@@ -45,7 +42,7 @@ public class HeroSkillTests
             play.Swap("3,8", "3,7");
             play.Run("wait 3");
             Assert.Equal(1, Board.board.Statistics.Movements);
-            Assert.True(Board.board.Objectives.Token5.QtdeCompleted + Board.board.Statistics.Tokens >= 3);
+            Assert.True(Board.board.Statistics.Tokens >= 3);
         }
     }
 
