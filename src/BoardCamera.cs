@@ -24,6 +24,13 @@ public class BoardCamera : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        EasyTouch.On_PinchIn -= ZoomIn;
+        EasyTouch.On_PinchOut -= ZoomOut;
+        EasyTouch.On_Swipe2Fingers -= Swipe;
+    }
+
     private void Swipe(Gesture gesture)
     {
         

@@ -471,9 +471,13 @@ public class BoardEditor : MonoBehaviour
             ? Board.board.Info.AvailableTokens[4]
             : string.Empty;
 
+        Board.board.Objectives.SpecialToken1.Qtde = 0;
         foreach (var tab in Board.board.Tabs)
         {
-            Board.board.Objectives.SpecialToken1.Qtde = 0;
+            if (tab.TokenSpecial == 1)
+            {
+                Board.board.Objectives.SpecialToken1.Qtde++;
+            }
 
             if (tab.Token && tab.Token.Info.TipoToken == TipoToken.Chest)
             {
@@ -740,6 +744,10 @@ public class BoardEditor : MonoBehaviour
     public void LessChests()
     {
         Board.board.Info.Chests--;
+        if (Board.board.Info.Chests < 0)
+        {
+            Board.board.Info.Chests = 0;
+        }
         UpdateBoardObjectives();
     }
 

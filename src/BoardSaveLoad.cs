@@ -107,6 +107,7 @@ public class BoardSaveLoad
 
 		string _json = JsonConvert.SerializeObject(this);
 		byte[] saveBytes = Encoding.UTF8.GetBytes(_json);
+		Directory.CreateDirectory(paths);
 		File.WriteAllBytes(path, saveBytes);
 	}
 
@@ -130,7 +131,7 @@ public class BoardSaveLoad
 			path = "Levels/" + ( _level < 10 ? "00" : _level < 100 ? "0" : string.Empty ) + _level;
 			TextAsset loadLevel = Resources.Load(path,typeof(TextAsset)) as TextAsset;
 			
-			jsonBytes = loadLevel.bytes;
+			jsonBytes = loadLevel ? loadLevel.bytes : null;
 		}
 		
 		if (jsonBytes != null)
@@ -168,7 +169,7 @@ public class BoardSaveLoad
 			path = "Levels/" + ( _level < 10 ? "00" : _level < 100 ? "0" : string.Empty ) + _level;
 			TextAsset loadLevel = Resources.Load(path,typeof(TextAsset)) as TextAsset;
 
-			jsonBytes = loadLevel.bytes;
+			jsonBytes = loadLevel ? loadLevel.bytes : null;
 		}
 
 		if (jsonBytes != null)

@@ -99,10 +99,10 @@ public class EditorBoardObjective : MonoBehaviour
 
 			case BoardObjectiveType.Ice:
 
+				Objective = Board.board.Objectives.Ice;
+
 				if (Objective.Qtde > Board.board.Statistics.Ice)
 					Objective.Qtde = Board.board.Statistics.Ice;
-
-				Objective = Board.board.Objectives.Ice;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Ice > 0) ? Vector3.one : Vector3.zero;
 
@@ -110,10 +110,10 @@ public class EditorBoardObjective : MonoBehaviour
 		
 			case BoardObjectiveType.Crystal:
 				
+				Objective = Board.board.Objectives.Crystal;
+				
 				if (Objective.Qtde > Board.board.Statistics.Box)
 					Objective.Qtde = Board.board.Statistics.Box;
-				
-				Objective = Board.board.Objectives.Crystal;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Box > 0) ? Vector3.one : Vector3.zero;
 			
@@ -121,10 +121,10 @@ public class EditorBoardObjective : MonoBehaviour
 			
 			case BoardObjectiveType.Stone:
 				
+				Objective = Board.board.Objectives.Stone;
+				
 				if (Objective.Qtde > Board.board.Statistics.Stone)
 					Objective.Qtde = Board.board.Statistics.Stone;
-				
-				Objective = Board.board.Objectives.Stone;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Stone > 0) ? Vector3.one : Vector3.zero;
 			
@@ -132,10 +132,10 @@ public class EditorBoardObjective : MonoBehaviour
 			
 			case BoardObjectiveType.Metal:
 				
+				Objective = Board.board.Objectives.Metal;
+				
 				if (Objective.Qtde > Board.board.Statistics.Metal)
 					Objective.Qtde = Board.board.Statistics.Metal;
-				
-				Objective = Board.board.Objectives.Metal;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Metal > 0) ? Vector3.one : Vector3.zero;
 			
@@ -143,10 +143,10 @@ public class EditorBoardObjective : MonoBehaviour
 			
 			case BoardObjectiveType.Lava:
 				
+				Objective = Board.board.Objectives.Lava;
+				
 				if (Objective.Qtde > Board.board.Statistics.Lava)
 					Objective.Qtde = Board.board.Statistics.Lava;
-				
-				Objective = Board.board.Objectives.Lava;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Lava > 0) ? Vector3.one : Vector3.zero;
 			
@@ -154,10 +154,10 @@ public class EditorBoardObjective : MonoBehaviour
 			
 			case BoardObjectiveType.Thing:
 				
+				Objective = Board.board.Objectives.Thing;
+				
 				if (Objective.Qtde > Board.board.Statistics.Virus)
 					Objective.Qtde = Board.board.Statistics.Virus;
-				
-				Objective = Board.board.Objectives.Thing;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Virus > 0) ? Vector3.one : Vector3.zero;
 			
@@ -165,10 +165,10 @@ public class EditorBoardObjective : MonoBehaviour
 			
 			case BoardObjectiveType.Chain:
 				
+				Objective = Board.board.Objectives.Chain;
+				
 				if (Objective.Qtde > Board.board.Statistics.Chain)
 					Objective.Qtde = Board.board.Statistics.Chain;
-				
-				Objective = Board.board.Objectives.Chain;
 				label.text = "x " + Objective.Qtde;
 				transform.localScale = (Board.board.Statistics.Chain > 0) ? Vector3.one : Vector3.zero;
 			

@@ -18,8 +18,8 @@ public class Gold : MonoBehaviour {
         Score.text = "+" + Value;
         Score.transform.localScale = Vector3.zero;
         transform.DOMoveY(100, 3).SetRelative();
-        transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack).SetDelay(0.1f);
-        transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).SetDelay(2.5f);
+        Score.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack).SetDelay(0.1f);
+        Score.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).SetDelay(2.5f);
     }
     void Update () {
         TickTime += Time.deltaTime;

@@ -257,6 +257,7 @@ public class Token : MonoBehaviour {
 		Board.board.TokenList.Add(this);
 	}
 	public void OnDespawned(){
+		ChestSprite.transform.DOKill();
 		if(HintArrow.instance != null){
 			HintArrow.instance.Hide();
 		}
@@ -333,10 +334,10 @@ public class Token : MonoBehaviour {
 			if(token && token.Info.TipoToken != TipoToken.Token){
 				if(!token.Aparecendo && !token.Morrendo && !token.Blocked && token.BlockedMatchTickCount <= 0 && !DOTween.IsTweening(token.transform)){
 					tokens.Add(token);
-				}else if(token && token.Info.TipoToken == TipoToken.Token){
-					if(token.PresoPattern != string.Empty || token.Anexasdoem.TokenSpecial > 0){
-						nomal.Add(token);
-					}
+				}
+			}else if(token && token.Info.TipoToken == TipoToken.Token){
+				if(token.PresoPattern != string.Empty || token.Anexasdoem.TokenSpecial > 0){
+					nomal.Add(token);
 				}
 			}
 		}

@@ -232,14 +232,14 @@ public class Board : MonoBehaviour {
         if (found) {
             Token t2 = null;
             while (GrowThingsList.Count > 0) {
-                while (t2 == null || t2.Info.TipoToken != TipoToken.Thing) {
+                while (GrowThingsList.Count > 0 && (t2 == null || t2.Info.TipoToken != TipoToken.Thing)) {
                     int n = UnityEngine.Random.Range(0, GrowThingsList.Count);
                     t2 = GrowThingsList[n];
                     if (t2 == null || t2.Info.TipoToken != TipoToken.Thing) {
                         GrowThingsList.RemoveAt(n);
                     }
                 }
-                if (t2.GrowBlackThing()) {
+                if (GrowThingsList.Count > 0 && t2.GrowBlackThing()) {
                     return;
                 } else {
                     GrowThingsList.Remove(t2);

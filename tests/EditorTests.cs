@@ -267,12 +267,31 @@ public class EditorFileTests
     }
 
     [Fact]
+    public void OnTheReleasedLevelsNextSavesTheLevelAndStopsAtTheLastOne()
+    {
+        using (var play = new Play())
+        {
+            play.Run("set MainConfig.LevelEditor true");
+            play.ToMenu();
+            play.CreateProfile("Aria");
+            Main.main.player.SaveData.Level = 99;
+            play.Run("click MainMenu.LevelEditor", "wait 6", "click BoardEditor.NextLevel", "wait 0.5");
+            Assert.Equal(100, Board.board.Info.Level);
+            Assert.True(System.IO.File.Exists(LevelFile(play, 99)));
+            play.Run("click BoardEditor.NextLevel", "wait 0.5");
+            Assert.Equal(100, Main.main.player.SaveData.Level);
+            Assert.Equal(100, Board.board.Info.Level);
+        }
+    }
+
+    [Fact]
     public void PlayTestSavesAndPlaysTheLevelAndBackToEditorReturns()
     {
         using (var play = ToEditor(p => Levels.Write(p.Folder, 1, Levels.NoLines(), 20, new System.Collections.Generic.Dictionary<string, (int, string)> { { "Token5", (99, "token05") } })))
         {
             System.IO.File.Delete(LevelFile(play, 1));
             Main.main.player.SaveData.ShowHelp = false;
+            var editorCamera = Object.FindObjectOfType<BoardCamera>();
             play.Run("click BoardEditor.Play", "wait 8");
             Assert.True(System.IO.File.Exists(LevelFile(play, 1)));
             Assert.Equal("level", UnityEngine.Application.loadedLevelName);
@@ -281,6 +300,9 @@ public class EditorFileTests
             play.Run("click Level.BackToEditor", "wait 2");
             Assert.Equal("editor", UnityEngine.Application.loadedLevelName);
             Assert.Equal(1, Board.board.Info.Level);
+            play.Run("touch pinch 100");
+            Assert.Equal(1.2f, Object.FindObjectOfType<BoardCamera>().selectedCamera.ZoomFactor, 3);
+            Assert.Equal(1f, editorCamera.selectedCamera.ZoomFactor, 3);
         }
     }
 
