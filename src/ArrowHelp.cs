@@ -22,6 +22,7 @@ public class ArrowHelp : MonoBehaviour {
 	}
 
     public void OnDisable() {
+	    Arrow.Rewind();
 	    DOTween.Kill(RectTransform, false);
 	    DOTween.Kill(Arrow, false);
     }

@@ -135,8 +135,8 @@ public class HeroBar : MonoBehaviour
     {
         OldTokensAnim = Board.board.Statistics.Tokens;
         FillAmount = ((float)(Board.board.Statistics.Tokens + SavedUnLockPowerUp() - ActiveHero.LastTokensUnlocked) / (float)ActiveHero.MovesToFill);
-        DOTween.Kill(btSkillFill.fillAmount);
-        DOTween.To(() => { return btSkillFill.fillAmount; }, (x) => { btSkillFill.fillAmount = x; }, FillAmount, 0.5f).SetEase(Ease.OutSine);
+        DOTween.Kill(btSkillFill);
+        DOTween.To(() => { return btSkillFill.fillAmount; }, (x) => { btSkillFill.fillAmount = x; }, FillAmount, 0.5f).SetEase(Ease.OutSine).SetTarget(btSkillFill);
     }
 
     private int SavedUnLockPowerUp()
@@ -268,10 +268,9 @@ public class HeroBar : MonoBehaviour
 
     public void OnDisable()
     {
-        Board.board = null;
+        if (!Loading.instance.LoadingNow) SaveHeroBarProgress();
 
-        if (Loading.instance.LoadingNow) return;
-        SaveHeroBarProgress();
+        Board.board = null;
     }
 
     public void SaveHeroBarProgress()

@@ -20,6 +20,7 @@ public class HeroUnlocked : MonoBehaviour
     public Image Arrow;
     public List<GameObject> ArrowsChain1 = new List<GameObject>();
     public List<GameObject> ArrowsChain2 = new List<GameObject>();
+    Coroutine Help1, Help2;
     void Start()
     {
 
@@ -61,8 +62,8 @@ public class HeroUnlocked : MonoBehaviour
     public void Close()
     {
 
-        Main.main.StopCoroutine(AnimateHelp1());
-        Main.main.StopCoroutine(AnimateHelp2());
+        if (Help1 != null) Main.main.StopCoroutine(Help1);
+        if (Help2 != null) Main.main.StopCoroutine(Help2);
 
         foreach (Token child in Board.board.TokenList)
         {
@@ -78,7 +79,7 @@ public class HeroUnlocked : MonoBehaviour
 
 
         Dialogs.Modals.Remove(base.GetComponent<Dialog>());
-        Arrow.DOFade(1f, 0.1f).OnComplete(delegate ()
+        Arrow.DOFade(0f, 0.1f).OnComplete(delegate ()
         {
             base.gameObject.SetActive(false);
         });
@@ -104,8 +105,8 @@ public class HeroUnlocked : MonoBehaviour
                 }
             }
 
-            Main.main.StartCoroutine(AnimateHelp1());
-            Main.main.StartCoroutine(AnimateHelp2());
+            Help1 = Main.main.StartCoroutine(AnimateHelp1());
+            Help2 = Main.main.StartCoroutine(AnimateHelp2());
         }
 
     }

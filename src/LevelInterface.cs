@@ -131,7 +131,7 @@ public class LevelInterface : MonoBehaviour
         LevelStartText.DOFade(1, 1f);
         LevelStartImage.transform.DOLocalRotate(new Vector3(0, 0, 180), 2.5f, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetRelative().SetEase(Ease.Linear);
         DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.4f, 0.3f).SetDelay(0.5f);
-        DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1f).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo);
+        DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1f).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo).SetTarget(LevelStartImage);
         LevelStartImage.transform.DOScale(Vector3.one * 900, 0.5f).SetLoops(-1, LoopType.Yoyo);
         LevelStartText.transform.DOScale(new Vector3(0, 0, 1), 1).SetDelay(2.5f).SetEase(Ease.InBack).OnComplete(() => {
             LevelStartText.gameObject.SetActive(false);
@@ -139,6 +139,8 @@ public class LevelInterface : MonoBehaviour
 
         DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0, 1).SetDelay(2.5f).OnComplete(() => {
             LevelStartImage.gameObject.SetActive(false);
+            LevelStartImage.DOKill();
+            LevelStartImage.transform.DOKill();
             Board.board.Status = BoardStatus.bsPlaying;
 
             Playing = true;
@@ -485,7 +487,7 @@ public class LevelInterface : MonoBehaviour
                     this.ArrowHelp.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 1f);
                     this.ArrowHelp.gameObject.SetActive(true);
                 }
-                if ((LevelScore.instance.Star1Ready) && (CheckNeedShowHelp(1, new string[1] { "help_score"}, 0f, 0f, () => {
+                else if ((LevelScore.instance.Star1Ready) && (CheckNeedShowHelp(1, new string[1] { "help_score"}, 0f, 0f, () => {
                     this.ArrowHelp.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).OnComplete(() => {
                         this.ArrowHelp.transform.SetParent(this.formHelp.transform);
                         this.ArrowHelp.gameObject.SetActive(false);
@@ -608,10 +610,10 @@ public class LevelInterface : MonoBehaviour
                             t.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                         }
                     }
-                    Board.board.ShowingHelpSwapMode = true;
-                    Board.board.MostrandoHintVeioLoading = true;
-                    Board.board.ShowHint();
                 }
+                Board.board.ShowingHelpSwapMode = true;
+                Board.board.MostrandoHintVeioLoading = true;
+                Board.board.ShowHint();
             }
             else if ((Main.main.player.SaveData.Level == 30) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new string[1] { "help_ice" }, 0f, 140, () =>
             {

@@ -147,7 +147,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerEnterHandler, IEventSystemHan
 
 
 
-        if (PowerUpSave.Tokens > TokensToUnlock)
+        if (PowerUpSave.Tokens >= TokensToUnlock)
         {
             if (!ReadyForUse)
             {

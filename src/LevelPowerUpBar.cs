@@ -29,6 +29,7 @@ public class LevelPowerUpBar : MonoBehaviour {
 
         if ( !ActivePowerUp && !Board.board.UsingArrow ) {
             TokensAfetados.Clear ( );
+            TokenEmFoco = null;
         }
 
         if ( Main.main.MainConfig.CheatMode && Input.GetKeyDown ( KeyCode.U ) ) {

@@ -18,6 +18,7 @@ public class ObjectiveCompleted : MonoBehaviour {
 		spriteObjective.gameObject.transform.localScale = Vector3.zero;
 
 		gameObject.SetActive(true);
+		gameObject.transform.localScale = Vector3.one;
 
 		spriteObjective.transform.DOScale(Vector3.one * 0.85f, 0.2f).SetDelay(_delay).SetEase(Ease.InOutBack)
 		.OnComplete(Magic);

@@ -12,6 +12,7 @@ public class PowerUpUnlocked : MonoBehaviour {
     public GameObject               Hero_04;
     public GameObject               Hero_05;
     public Image Arrow;
+    private Vector3 ArrowOffSet;
 
     private void Start ( ) {
     }
@@ -46,7 +47,9 @@ public class PowerUpUnlocked : MonoBehaviour {
                 break;
         }
         this.Arrow.gameObject.SetActive(true);
-        Arrow.transform.Translate(ArrowOffSetX, ArrowOffSetY, 0);
+        Arrow.transform.Translate(-ArrowOffSet);
+        ArrowOffSet = new Vector3(ArrowOffSetX, ArrowOffSetY, 0);
+        Arrow.transform.Translate(ArrowOffSet);
 
 
         Arrow.color = new Color(1f, 1f, 1f, 0);
@@ -57,7 +60,7 @@ public class PowerUpUnlocked : MonoBehaviour {
 
     public void Close ( ) {
         Dialogs.Modals.Remove ( GetComponent < Dialog > ( ) );
-        DOTween.ToAlpha ( ( ) => Arrow.color, x => Arrow.color = x, 1f, 0.1f ).OnComplete ( ( ) => {
+        DOTween.ToAlpha ( ( ) => Arrow.color, x => Arrow.color = x, 0f, 0.1f ).OnComplete ( ( ) => {
             gameObject.SetActive ( false );
         } );
         

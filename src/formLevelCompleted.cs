@@ -32,7 +32,7 @@ public class formLevelCompleted : MonoBehaviour {
 
     void OnEnable()
     {        
-        StartCoroutine("DoTheMagic", 0.5f);
+        StartCoroutine("DoTheMagic");
         instance = this;
         lbRemainingMoves.text = "0";
         lbMoves.text = "0";
@@ -60,7 +60,7 @@ public class formLevelCompleted : MonoBehaviour {
         if (Board.board.Statistics.Score >= Board.board.Info.Star3Score)
             Board.board.Statistics.Stars = 3;
 
-        Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars = Board.board.Statistics.Stars;
+        Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars = Mathf.Max(Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars, Board.board.Statistics.Stars);
 
         Board.board.SaveLogIfNecessary();
 

@@ -23,10 +23,11 @@ public class labelCounter : MonoBehaviour {
 				updatelabel(_value);
 			} else
 			if (_oldvalue != _value) {
+				DOTween.Kill(this);
 				DOTween.To(() => _oldvalue, x => {
 					_value = x;
 					updatelabel(_value);
-				}, _value, 1f);
+				}, _value, 1f).SetTarget(this);
 			}
 		}
 	}
@@ -41,4 +42,5 @@ public class labelCounter : MonoBehaviour {
 
 	private void Start() {}
 	private void Update() {}
+	private void OnDestroy() { DOTween.Kill(this); }
 }

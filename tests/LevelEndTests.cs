@@ -7,14 +7,14 @@ using Xunit;
 public class LevelEndTests
 {
     /// <summary>A level whose only goal is three token01s, met by the one swap that the board offers at (3,1)-(3,2).</summary>
-    static Play OneMatchFromTheEnd(int moves = 20, GameMode mode = GameMode.gmChallenge, int[] stars = null)
+    static Play OneMatchFromTheEnd(int moves = 20, GameMode mode = GameMode.gmChallenge, int[] stars = null, int starsBefore = 0)
     {
         var play = new Play();
         var rows = Levels.NoLines();
         rows[0] = "1 1 2 4 5 2 3 4";
         rows[1] = "3 4 1 5 2 3 4 5";
         Levels.Write(play.Folder, 5, rows, moves, new Dictionary<string, (int, string)> { { "Token1", (3, "token01") } }, stars);
-        play.ToLevel(5, s => s.GameMode = mode, ownLevelFile: true);
+        play.ToLevel(5, s => { s.GameMode = mode; s.LevelInfo(5).Stars = starsBefore; }, ownLevelFile: true);
         return play;
     }
 
@@ -46,6 +46,18 @@ public class LevelEndTests
             Assert.Equal(6, Main.main.player.SaveData.UnlockedLevel);
             play.Start();
             Assert.Equal(6, Main.main.player.SaveData.UnlockedLevel);
+        }
+    }
+
+    [Fact]
+    public void ReplayingALevelForFewerStarsKeepsItsBest()
+    {
+        using (var play = OneMatchFromTheEnd(stars: new[] { 100, 200, 100000 }, starsBefore: 3))
+        {
+            play.Swap("3,1", "3,2");
+            play.Run("wait 14");
+            Assert.Equal(2, Board.board.Statistics.Stars);
+            Assert.Equal(3, Main.main.player.SaveData.LevelInfo(5).Stars);
         }
     }
 

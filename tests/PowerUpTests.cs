@@ -114,6 +114,16 @@ public class PowerUpTests
     }
 
     [Fact]
+    public void AHammerChargedToExactlyItsThresholdIsReadyToShuffle()
+    {
+        using (var play = AtLevel(17, s => s.PowerUp.Add(new PowerUpSave { PowerUp = LevelPowerUps.Hammer, Unlocked = true, Tokens = 50 })))
+        {
+            play.Run("wait 4", "mouse down Hammer", "mouse up Hammer", "wait 6");
+            Assert.Equal(1, Board.board.Statistics.Shuffle);
+        }
+    }
+
+    [Fact]
     public void UpgradeBuysLevelTwoWithCoinsOrShowsThatCoinsAreShort()
     {
         using (var play = AtLevel(5, s => s.Coin = 499))

@@ -121,6 +121,8 @@ namespace DG.Tweening
             if (onKill != null) onKill();
         }
         public void Complete() { Finish(); }
+        /// <summary>Puts the value back where the tween started and pauses it there.</summary>
+        public void Rewind() { if (started) Apply(0, 0); elapsed = 0; started = false; playing = false; }
         public void Play() { playing = true; }
         public void Pause() { playing = false; }
         public void Restart() { elapsed = 0; started = false; killed = false; playing = true; if (!DOTween.tweens.Contains(this)) DOTween.tweens.Add(this); }

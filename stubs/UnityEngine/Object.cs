@@ -230,6 +230,13 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
+            // As Unity: a value for a method that takes no parameter is an error, and no coroutine starts.
+            var method = Messages.Find(GetType(), methodName);
+            if (value != null && method != null && method.GetParameters().Length == 0)
+            {
+                Engine.Log(new ArgumentException("Failed to call function " + methodName + " of class " + GetType().Name + ". Calling function " + methodName + " with 1 parameter but the function requires 0."));
+                return null;
+            }
             var routine = (IEnumerator)Messages.Call(this, methodName, value);
             return routine == null ? null : Coroutine.Start(this, routine, methodName);
         }
