@@ -24,7 +24,7 @@ public static class Dialogs {
 
 		Modals.Add(_dialog);
 		Main.main.SetBlockedUITickCount(0.7f + Delay);
-		Main.main.StartCoroutine(FinishShowDialog(Delay, _dialog, _dialog.ShowEffect));
+		Main.main.StartCoroutine(FinishShowDialog(Delay, _dialog, Effect));
 	}
 
 	static IEnumerator FinishShowDialog(float Delay, Dialog _dialog, ShowDialogEffect Effect) {
@@ -83,7 +83,8 @@ public static class Dialogs {
 		if (Modals.Contains(_dialog))
 			Modals.Remove(_dialog);
 
-		DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0, 0.2f);
+		if (_dialog.Black)
+			DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0, 0.2f);
 
 		if (_dialog.ShowEffect == ShowDialogEffect.Fade) {
 			MasterAudio.PlaySound("sfx_menu_in");

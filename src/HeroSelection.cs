@@ -102,8 +102,8 @@ public class HeroSelection : MonoBehaviour
 		this.Atual.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,340);
 		this.Atual.color = this.AtualSave.Unlocked ? new Color(1,1,1,1) : new Color(0,0,0,0.50f);
 		this.Atual.transform.localScale = Vector3.one;
-		this.Anterior.GetComponent<RectTransform>().anchoredPosition = new Vector2(-140,335); 
-		this.Proximo.GetComponent<RectTransform>().anchoredPosition = new Vector2(140,335); 	
+		this.Anterior.GetComponent<RectTransform>().anchoredPosition = new Vector2(140,335); 
+		this.Proximo.GetComponent<RectTransform>().anchoredPosition = new Vector2(-140,335); 	
 		this.Anterior.color = this.AnteriorSave.Unlocked ? new Color(1,1,1,0.30f) : new Color(0,0,0,0.50f);
 		this.Proximo.color = this.ProximoSave.Unlocked ? new Color(1,1,1,0.30f) : new Color(0,0,0,0.50f);
 		this.Anterior.transform.localScale = Vector3.one*0.7f;

@@ -80,6 +80,8 @@ public class Intro : MonoBehaviour {
         MasterAudio.FadeSoundGroupToVolume("intro4", 0, 2);
         MasterAudio.FadeSoundGroupToVolume("intro5", 0, 2);
         MasterAudio.FadeSoundGroupToVolume("intro6", 0, 2);
+        MasterAudio.FadeSoundGroupToVolume("sfx_fireplace", 0, 2);
+        MasterAudio.FadeSoundGroupToVolume("sfx_flame", 0, 2);
         DG.Tweening.DOTween.KillAll();
     }
 

@@ -38,6 +38,7 @@ public class LoadingScreen : MonoBehaviour
 
     public static void CopyCameraToRenderTexture(Camera _camera)
     {
+        if (BackgroundRenderTexture) BackgroundRenderTexture.Release();
         BackgroundRenderTexture = new RenderTexture(Screen.currentResolution.width / 4, Screen.currentResolution.height / 4, 16, RenderTextureFormat.ARGB32);
         _camera.targetTexture = BackgroundRenderTexture;
         _camera.Render();

@@ -101,7 +101,9 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         {
             ActiveMapLevelButton.LevelSprite.sprite = SpriteFinished;
             ActiveMapLevelButton.Glow.gameObject.SetActive(false);
+            ActiveMapLevelButton.Glow.DOKill();
             DOTween.Kill(ActiveMapLevelButton.transform);
+            ActiveMapLevelButton.transform.DOScale(Vector3.one, 0.2f);
         }
 
         ActiveMapLevelButton = this;

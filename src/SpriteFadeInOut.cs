@@ -83,11 +83,12 @@ public class SpriteFadeInOut : MonoBehaviour {
                         Main.main.BlockedUITickCount=0;
                     }
                     
-                    // Cleared after the call, so a callback that registers a new OnFadeIn through
-                    // FadeIn(Action) loses it.
+                    // Cleared before the call, so a callback that registers a new OnFadeIn through
+                    // FadeIn(Action) keeps it.
                     if(OnFadeIn!=null) {
-                            OnFadeIn();
+                            Action fadedIn=OnFadeIn;
                             OnFadeIn=null;
+                            fadedIn();
                     }
                     
                     
@@ -108,13 +109,15 @@ public class SpriteFadeInOut : MonoBehaviour {
                     }
                      
                     if(OnFadeOut!=null) {
-                            OnFadeOut();
+                            Action fadedOut=OnFadeOut;
                             OnFadeOut=null;
+                            fadedOut();
                     }
                     
-                   	// The callback runs before deactivation. Disabling removes this instance from
-                   	// SpriteListFadeInOut.
-                   	gameObject.SetActive(false);
+                   	// The callback runs before deactivation, and a fade that it starts keeps the object
+                   	// active. Disabling removes this instance from SpriteListFadeInOut.
+                   	if(status==0)
+                   		gameObject.SetActive(false);
                 }
             }
             

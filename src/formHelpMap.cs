@@ -72,7 +72,8 @@ public class formHelpMap : MonoBehaviour {
 			ObjectToBringToFront.transform.SetParent (OldObjectToBringToFrontParent);
 		}
 		if (ObjectToActivate != null) {
-			ObjectToActivate.transform.DOScale (new Vector3 (0, 0, 1), 0.3f).SetEase (Ease.InBack).OnComplete (() => ObjectToActivate.gameObject.SetActive (false));
+			GameObject closing = ObjectToActivate.gameObject;
+			ObjectToActivate.transform.DOScale (new Vector3 (0, 0, 1), 0.3f).SetEase (Ease.InBack).OnComplete (() => closing.SetActive (false));
 		}
 
 		Dialogs.CloseDialog (this.gameObject);

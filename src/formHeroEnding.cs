@@ -123,8 +123,8 @@ public class formHeroEnding : MonoBehaviour
                     // Alpha is zeroed before the texts are activated so they do not flash at full
                     // opacity.
                     Ending1.color = new Color(Ending1.color.r, Ending1.color.g, Ending1.color.b, 0f);
-                    Ending2.color = new Color(Ending1.color.r, Ending1.color.g, Ending1.color.b, 0f);
-                    Ending3.color = new Color(Ending1.color.r, Ending1.color.g, Ending1.color.b, 0f);
+                    Ending2.color = new Color(Ending2.color.r, Ending2.color.g, Ending2.color.b, 0f);
+                    Ending3.color = new Color(Ending3.color.r, Ending3.color.g, Ending3.color.b, 0f);
 
                     Ending1.gameObject.SetActive(true);
                     Ending2.gameObject.SetActive(true);

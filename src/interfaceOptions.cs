@@ -39,15 +39,15 @@ public class interfaceOptions : MonoBehaviour
             cbCustomCursor.isOn =  Main.main.SaveData.CustomCursor;
         if(cbFullScreen)
             cbFullScreen.isOn = Main.main.SaveData.FullScreen;
-        // With no active player, the help toggle keeps its current state.
+        // With no active player, the help and game mode toggles keep their current state.
         if (Main.main.player != null)
         {
             cbShowHelp.isOn = Main.main.player.SaveData.ShowHelp;
+            CbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
+            CbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
         }
         SFXVolume.value = Main.main.SaveData.SfxVolume;
         MusicVolume.value = Main.main.SaveData.MusicVolume;
-        CbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
-        CbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
 
         UpdateFlagSprite();
         // This snapshot is what Cancel restores. The slider and toggle handlers below apply
@@ -86,8 +86,9 @@ public class interfaceOptions : MonoBehaviour
     public void Ok()
     {
         // Game mode is written only here, not by its toggles. Any state other than relaxed on
-        // means challenge.
-        Main.main.player.SaveData.GameMode = CbRelaxed.isOn ? GameMode.gmRelaxed : GameMode.gmChallenge;
+        // means challenge. With no active player there is no game mode to write.
+        if (Main.main.player != null)
+            Main.main.player.SaveData.GameMode = CbRelaxed.isOn ? GameMode.gmRelaxed : GameMode.gmChallenge;
         // This persists everything changed since OnEnable, including volumes and language.
         Main.main.Save();
         Dialogs.CloseDialog(GetComponent<Dialog>());
