@@ -32,7 +32,7 @@ public class BombParticle : MonoBehaviour {
 			ScoreEffect.Spawn(30, Token.transform.position, 1.0f);
 			Token.Blocked=false;
 			Token.KillMatch();
-		} else if (Token.Anexasdoem!=null && Token.Anexasdoem.QuebraSeTiverAlgo(Token, false, false, true)==false) {
+		} else if (Token.AnexadoEm!=null && Token.AnexadoEm.QuebraSeTiverAlgo(Token, false, false, true)==false) {
 			Token.Blocked=false;
 			Token.Mata(1, true);
 		    DarkTonic.MasterAudio.MasterAudio.PlaySound("sfx_fireburn");

@@ -17,7 +17,7 @@ public class ExplodePowerUp01Trail : MonoBehaviour {
     void Kill (Token destino) {
         TokenDestino = destino;
         TokenDestino.Blocked = true;
-        transform.DOPath(new Vector3[] { transform.position.Translate(0, 20, 0), transform.position.Translate(0, 0, 0), TokenDestino.Anexasdoem.transform.position }, 0.4f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).OnComplete(KillToken);
+        transform.DOPath(new Vector3[] { transform.position.Translate(0, 20, 0), transform.position.Translate(0, 0, 0), TokenDestino.AnexadoEm.transform.position }, 0.4f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).OnComplete(KillToken);
     }
     public void KillToken () {
         PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp1", TokenDestino.transform.position, Quaternion.identity);
@@ -28,7 +28,7 @@ public class ExplodePowerUp01Trail : MonoBehaviour {
             }
             if (TokenDestino == null)
                 return;
-            if (TokenDestino.Anexasdoem == null) {
+            if (TokenDestino.AnexadoEm == null) {
                 TokenDestino.Mata();
                 return;
             }
@@ -37,7 +37,7 @@ public class ExplodePowerUp01Trail : MonoBehaviour {
                 TokenDestino.KillMatch();
             }
             else
-            if (!TokenDestino.Anexasdoem.QuebraSeTiverAlgo(TokenDestino, false, false, true))
+            if (!TokenDestino.AnexadoEm.QuebraSeTiverAlgo(TokenDestino, false, false, true))
                 TokenDestino.Mata();
         });
         PoolManager.Pools["BoardItems"].Despawn(transform);

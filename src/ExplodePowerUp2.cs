@@ -41,7 +41,7 @@ public class ExplodePowerUp2 : MonoBehaviour {
                 t.KillMatch ();
             }
             else
-            if (t.Anexasdoem != null && !t.Anexasdoem.QuebraSeTiverAlgo(t, false, false, true)) {
+            if (t.AnexadoEm != null && !t.AnexadoEm.QuebraSeTiverAlgo(t, false, false, true)) {
                 t.Blocked = false;
                 t.Mata();
             }

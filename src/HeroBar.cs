@@ -163,16 +163,16 @@ public class HeroBar : MonoBehaviour
             if (Board.board.TokenMouseOver)
             {
 
-                BoardTab tab = Board.board.Tabs[0, LevelPowerUpBar.instance.TokenEmFoco.Anexasdoem.Linha];
+                BoardTab tab = Board.board.Tabs[0, LevelPowerUpBar.instance.TokenEmFoco.AnexadoEm.Linha];
                 if (tab)
                 {
                     Board.board.Arrow1.gameObject.SetActive(true);
                     Board.board.Arrow1.transform.position = tab.transform.position;
                 }
 
-                if (LevelPowerUpBar.instance.TokenEmFoco.Anexasdoem.Linha > 0)
+                if (LevelPowerUpBar.instance.TokenEmFoco.AnexadoEm.Linha > 0)
                 {
-                    BoardTab tab2 = Board.board.Tabs[0, LevelPowerUpBar.instance.TokenEmFoco.Anexasdoem.Linha - 1];
+                    BoardTab tab2 = Board.board.Tabs[0, LevelPowerUpBar.instance.TokenEmFoco.AnexadoEm.Linha - 1];
                     if (tab2)
                     {
                         Board.board.Arrow2.gameObject.SetActive(true);

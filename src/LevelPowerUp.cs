@@ -529,7 +529,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerEnterHandler, IEventSystemHan
             t.transform.rotation = Quaternion.identity;
 
             
-            if (!t.Anexasdoem.QuebraSeTiverAlgo(t, false, false,true))
+            if (!t.AnexadoEm.QuebraSeTiverAlgo(t, false, false,true))
             {
                 t.Blocked = false;
                 t.Mata(1f, true);

@@ -65,17 +65,17 @@ public class LevelPowerUpBar : MonoBehaviour {
 
         if ( Board.board.UsingArrow ) {
             for ( int i = 1; i <= Board.board.Info.TotalColunas; i++ ) {
-                if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha ) != null ) {
-                    if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha ).Token != null ) {
-                        TokensAfetados.Add ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha ).Token );
+                if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha ) != null ) {
+                    if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha ).Token != null ) {
+                        TokensAfetados.Add ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha ).Token );
                     }
                 }
             }
 
             for ( int i = 1; i <= Board.board.Info.TotalColunas; i++ ) {
-                if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha - 1 ) != null ) {
-                    if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha - 1 ).Token != null ) {
-                        TokensAfetados.Add ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.Anexasdoem.Linha - 1 ).Token );
+                if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha - 1 ) != null ) {
+                    if ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha - 1 ).Token != null ) {
+                        TokensAfetados.Add ( Board.board.BoardTabinColunaLinha ( i, TokenEmFoco.AnexadoEm.Linha - 1 ).Token );
                     }
                 }
             }
@@ -86,21 +86,21 @@ public class LevelPowerUpBar : MonoBehaviour {
                     if ( TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == string.Empty ) {
                         TokensAfetados.Add ( TokenEmFoco );
                         if ( ActivePowerUp.PowerUpSave.Level >= 2 ) {
-                            Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha );
+                            Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha );
                             if ( item != null && item.Info.TipoToken == TipoToken.Token && item.PresoPattern == string.Empty ) {
                                 TokensAfetados.Add ( item );
                             }
-                            item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha );
+                            item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha );
                             if ( item != null && item.Info.TipoToken == TipoToken.Token && item.PresoPattern == string.Empty ) {
                                 TokensAfetados.Add ( item );
                             }
                         }
                         if ( ActivePowerUp.PowerUpSave.Level >= 3 ) {
-                            Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1 );
+                            Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1 );
                             if ( item != null && item.Info.TipoToken == TipoToken.Token && item.PresoPattern == string.Empty ) {
                                 TokensAfetados.Insert ( 0, item );
                             }
-                            item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1 );
+                            item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1 );
                             if ( item != null && item.Info.TipoToken == TipoToken.Token && item.PresoPattern == string.Empty ) {
                                 TokensAfetados.Add ( item );
                             }
@@ -139,13 +139,13 @@ public class LevelPowerUpBar : MonoBehaviour {
 
                     TokensAfetados.Add ( TokenEmFoco );
                     if ( ActivePowerUp.PowerUpSave.Level >= 2 ) {
-                        Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha );
+                        Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha );
                         if ( item != null && item.Info.TipoToken != TipoToken.Chest ) {
                             if ( item.Info.TipoToken != TipoToken.Token || item.PresoPattern != string.Empty ) {
                                 TokensAfetados.Add ( item );
                             }
                         }
-                        item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha );
+                        item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha );
                         if ( item != null && item.Info.TipoToken != TipoToken.Chest ) {
                             if ( item.Info.TipoToken != TipoToken.Token || item.PresoPattern != string.Empty ) {
                                 TokensAfetados.Add ( item );
@@ -153,13 +153,13 @@ public class LevelPowerUpBar : MonoBehaviour {
                         }
                     }
                     if ( ActivePowerUp.PowerUpSave.Level >= 3 ) {
-                        Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1 );
+                        Token item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1 );
                         if ( item != null && item.Info.TipoToken != TipoToken.Chest ) {
                             if ( item.Info.TipoToken != TipoToken.Token || item.PresoPattern != string.Empty ) {
                                 TokensAfetados.Insert ( 0, item );
                             }
                         }
-                        item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1 );
+                        item = Board.board.BoardTokenInColunaLinha ( TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1 );
                         if ( item != null && item.Info.TipoToken != TipoToken.Chest ) {
                             if ( item.Info.TipoToken != TipoToken.Token || item.PresoPattern != string.Empty ) {
                                 TokensAfetados.Add ( item );

@@ -66,21 +66,21 @@ public class Token : MonoBehaviour {
 	}
 	private TokenSelecionadoEffect _TokenSelecionadoEffect;
 	[SerializeField]
-	private BoardTab _anexasdoem;
+	private BoardTab _anexadoEm;
 	[SerializeField]
-	private BoardTab _lastanexasdoem;
-	public BoardTab Anexasdoem {
+	private BoardTab _lastAnexadoEm;
+	public BoardTab AnexadoEm {
 		get{
-			return this._anexasdoem;
+			return this._anexadoEm;
 		}
 		set{
-			_lastanexasdoem = _anexasdoem;
-			if(_anexasdoem!=null && _anexasdoem!=value){
-				_anexasdoem.Token = null;
+			_lastAnexadoEm = _anexadoEm;
+			if(_anexadoEm!=null && _anexadoEm!=value){
+				_anexadoEm.Token = null;
 			}
-			this._anexasdoem = value;
-			if(_anexasdoem!=null){				
-				_anexasdoem.Token = this;
+			this._anexadoEm = value;
+			if(_anexadoEm!=null){				
+				_anexadoEm.Token = this;
 				this.EmMovimento = 5;
 				Board.board.LastMovementTickCount = 0;
 			}
@@ -112,28 +112,28 @@ public class Token : MonoBehaviour {
 		List<BoardTab> tabs = new List<BoardTab>();
 		switch(Info.TipoToken){
 		case TipoToken.OnboardPowerUp01:
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-2,Anexasdoem.Linha-2));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+2,Anexasdoem.Linha-2));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha-1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha-1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha+1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha+1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-2,Anexasdoem.Linha+2));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+2,Anexasdoem.Linha+2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-2,AnexadoEm.Linha-2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+2,AnexadoEm.Linha-2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha-1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha-1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha+1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha+1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-2,AnexadoEm.Linha+2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+2,AnexadoEm.Linha+2));
 		break;
 		case TipoToken.OnboardPowerUp03:
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-2,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-3,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+2,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+3,Anexasdoem.Linha));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-2));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-3));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+1));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+2));
-			tabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+3));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-2,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-3,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+2,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+3,AnexadoEm.Linha));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-3));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+1));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+2));
+			tabs.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+3));
 		break;
 		case TipoToken.OnboardPowerUp02a:
 			PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp2",this.transform.position,Quaternion.identity).GetComponent<ExplodePowerUp2>().Play(ExplodePowerUp2Direction.Left,Ease.InSine);
@@ -169,16 +169,16 @@ public class Token : MonoBehaviour {
 				}
 				if(Info.TipoToken == TipoToken.OnboardPowerUp03){
 					
-					if(Anexasdoem.Coluna < tab.Coluna){
+					if(AnexadoEm.Coluna < tab.Coluna){
     					TimeToXY = TimeToGo;
 						TimeToGo += 0.02F;
-					}else if(Anexasdoem.Coluna > tab.Coluna){
+					}else if(AnexadoEm.Coluna > tab.Coluna){
     					TimeToXY = TimeToGoXNeg;
 						TimeToGoXNeg += 0.01F;
-					}else if(Anexasdoem.Linha > tab.Linha){
+					}else if(AnexadoEm.Linha > tab.Linha){
     					TimeToXY = TimeToGoY;
 						TimeToGoY += 0.01F;
-					}else if(Anexasdoem.Linha < tab.Linha){
+					}else if(AnexadoEm.Linha < tab.Linha){
     					TimeToXY = TimeToGoX;
 						TimeToGoX += 0.01F;
 					}
@@ -261,9 +261,9 @@ public class Token : MonoBehaviour {
 		if(HintArrow.instance != null){
 			HintArrow.instance.Hide();
 		}
-		BoardTab tabDest = _lastanexasdoem;
+		BoardTab tabDest = _lastAnexadoEm;
 		if(!tabDest)
-			tabDest = this.Anexasdoem;
+			tabDest = this.AnexadoEm;
 		if(SpawnAoMorrer == "OnboardPowerUp01"){
 			Board.board.Tabs[tabDest.Coluna,tabDest.Linha].SpawnToken(true,TipoToken.OnboardPowerUp01);
 		}else if(SpawnAoMorrer == "OnboardPowerUp02a"){
@@ -282,11 +282,11 @@ public class Token : MonoBehaviour {
 		            token.transform.DOScale(Vector3.one,0.5F).SetEase(Ease.OutBounce);
 		}
 
-		if(this.Anexasdoem){
-			if(this.Anexasdoem.Token == this){
-				this.Anexasdoem = null;
+		if(this.AnexadoEm){
+			if(this.AnexadoEm.Token == this){
+				this.AnexadoEm = null;
 			}else{
-				this._anexasdoem = null;
+				this._anexadoEm = null;
 			}
 		}
 		this.CombinandoCom.Clear();
@@ -336,7 +336,7 @@ public class Token : MonoBehaviour {
 					tokens.Add(token);
 				}
 			}else if(token && token.Info.TipoToken == TipoToken.Token){
-				if(token.PresoPattern != string.Empty || token.Anexasdoem.TokenSpecial > 0){
+				if(token.PresoPattern != string.Empty || token.AnexadoEm.TokenSpecial > 0){
 					nomal.Add(token);
 				}
 			}
@@ -354,8 +354,8 @@ public class Token : MonoBehaviour {
 		HeroBar.instance.UseArrow();
 		Board.board.UsingArrow = false;	
 		HeroBar.instance.UseCompleted();
-		BoardTab TabEmFoco = Board.board.Tabs[0,LevelPowerUpBar.instance.TokenEmFoco.Anexasdoem.Linha];
-		BoardTab TabEmFocoCima = Board.board.Tabs[0,LevelPowerUpBar.instance.TokenEmFoco.Anexasdoem.Linha-1];
+		BoardTab TabEmFoco = Board.board.Tabs[0,LevelPowerUpBar.instance.TokenEmFoco.AnexadoEm.Linha];
+		BoardTab TabEmFocoCima = Board.board.Tabs[0,LevelPowerUpBar.instance.TokenEmFoco.AnexadoEm.Linha-1];
 		Board.board.TokenEmFoco = null;
 
 		Board.board.TokenMouseOver = null;
@@ -458,14 +458,14 @@ public class Token : MonoBehaviour {
 				if(Board.board.ChainList.Count >= 1 && CombinaCom(new Token[]{Board.board.ChainList[0]})){
 					Token LastCoin = Board.board.ChainList.Last();
 					if(LastCoin != this && (
-						(LastCoin.Anexasdoem.Coluna == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-						(LastCoin.Anexasdoem.Coluna == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha-1) ||
-						(LastCoin.Anexasdoem.Coluna-1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-						(LastCoin.Anexasdoem.Coluna-1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha) ||
-						(LastCoin.Anexasdoem.Coluna-1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha-1) ||
-						(LastCoin.Anexasdoem.Coluna+1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-						(LastCoin.Anexasdoem.Coluna+1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha) ||
-						(LastCoin.Anexasdoem.Coluna+1 == Anexasdoem.Coluna && LastCoin.Anexasdoem.Linha == Anexasdoem.Linha-1))
+						(LastCoin.AnexadoEm.Coluna == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+						(LastCoin.AnexadoEm.Coluna == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha-1) ||
+						(LastCoin.AnexadoEm.Coluna-1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+						(LastCoin.AnexadoEm.Coluna-1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha) ||
+						(LastCoin.AnexadoEm.Coluna-1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha-1) ||
+						(LastCoin.AnexadoEm.Coluna+1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+						(LastCoin.AnexadoEm.Coluna+1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha) ||
+						(LastCoin.AnexadoEm.Coluna+1 == AnexadoEm.Coluna && LastCoin.AnexadoEm.Linha == AnexadoEm.Linha-1))
 					){
 						Board.board.ChainList.Add(this);
 					}
@@ -501,22 +501,22 @@ public class Token : MonoBehaviour {
 	public void SelecionaVizinhos(){
 		if(!Board.board.TokensSelecionados.Contains(this)){
 			Board.board.TokensSelecionados.Add(this);			
-			Token newToken = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha,false);
+			Token newToken = Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha,false);
 			if(newToken && newToken.TokenID == TokenID){
 				newToken.SelecionaVizinhos();
 			}
 			
-			newToken = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha,false);
+			newToken = Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha,false);
 			if(newToken && newToken.TokenID == TokenID){
 				newToken.SelecionaVizinhos();
 			}
 			
-			newToken = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-1,false);
+			newToken = Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-1,false);
 			if(newToken && newToken.TokenID == TokenID){
 				newToken.SelecionaVizinhos();
 			}
 
-			newToken = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+1,false);
+			newToken = Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+1,false);
 			if(newToken && newToken.TokenID == TokenID){
 				newToken.SelecionaVizinhos();
 			}
@@ -531,13 +531,13 @@ public class Token : MonoBehaviour {
 		
 		FazendoSwapCom = trocaCom;
 		trocaCom.FazendoSwapCom = this;
-		BoardTab tabSawp = trocaCom.Anexasdoem;
-		BoardTab tabSemis = this.Anexasdoem;
-		trocaCom.Anexasdoem = null;
-		Anexasdoem = null;
+		BoardTab tabSawp = trocaCom.AnexadoEm;
+		BoardTab tabSemis = this.AnexadoEm;
+		trocaCom.AnexadoEm = null;
+		AnexadoEm = null;
 		
-		Anexasdoem = tabSawp;
-		trocaCom.Anexasdoem = tabSemis;
+		AnexadoEm = tabSawp;
+		trocaCom.AnexadoEm = tabSemis;
 		if(!Voltando){
 			this.transform.DOMove(trocaCom.transform.position,0.2F).SetEase(Ease.OutSine).OnComplete(AcabouSwap);
 		}else{
@@ -591,31 +591,31 @@ public class Token : MonoBehaviour {
 		}
 	}
 	bool EstaDoLadinho(Token tokenSelecionado){
-		if(tokenSelecionado == null || !tokenSelecionado.Anexasdoem)
+		if(tokenSelecionado == null || !tokenSelecionado.AnexadoEm)
 			return false;
     	if(Board.board.CanMoveAnyToken){
 			return true;
 		}else if(Board.board.CanMoveDiagonal){
-			return (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha-1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna-1  && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna+1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna+1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna+1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha-1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna-1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna-1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha-1);
+			return (tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha-1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna-1  && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna+1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna+1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna+1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha-1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna-1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna-1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha-1);
 		} else {
-			return (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha-1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna-1  && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha+1) ||
-					(tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna+1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha);
+			return (tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha-1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna-1  && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha+1) ||
+					(tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna+1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha);
 		}
 	}
 	public bool PodeCombinar(){
 		return PodeFocar(false) && BlockedMatchTickCount<=0 && Info.TipoToken == TipoToken.Token;
 	}
 	public bool PodeFocar(bool _ChecagemCompleta=true){
-		bool PodeFocar = EmMovimento==0 && !Morrendo && Anexasdoem != null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform);
+		bool PodeFocar = EmMovimento==0 && !Morrendo && AnexadoEm != null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform);
 		if(_ChecagemCompleta){
 			PodeFocar = PodeFocar && PresoPattern == string.Empty && Info.PodeCair;
 		}
@@ -643,7 +643,7 @@ public class Token : MonoBehaviour {
 				Blocked = false;
 			}
 		}
-		_TokenSelecionadoEffect.enabled = Anexasdoem != null && (Board.board.TokenSelecionado == this || Board.board.TokensSelecionados.Contains(this));
+		_TokenSelecionadoEffect.enabled = AnexadoEm != null && (Board.board.TokenSelecionado == this || Board.board.TokensSelecionados.Contains(this));
 		
 		_transform.localEulerAngles = -new Vector3(Board.board.cachedTrasnform.localEulerAngles.x,Board.board.cachedTrasnform.localEulerAngles.y,Board.board.cachedTrasnform.localEulerAngles.z+Rotation);
 		if(LevelPowerUpBar.instance){
@@ -665,18 +665,18 @@ public class Token : MonoBehaviour {
 			ChestCompleted.SpawnChest(transform.position);
 			Despawn(true);
 		}
-		if(Info.TipoToken == TipoToken.Chest && Anexasdoem != null){
-			ChestSprite.transform.localPosition = new Vector3(0,0,-Anexasdoem.Coluna);
+		if(Info.TipoToken == TipoToken.Chest && AnexadoEm != null){
+			ChestSprite.transform.localPosition = new Vector3(0,0,-AnexadoEm.Coluna);
 		}
 		DoubleToken.gameObject.SetActive(Board.board.ExtraTokenReward && EstaNoObjetivo() && Board.board.Status == BoardStatus.bsPlaying);
 	}
 	System.Boolean ChegouNoFinalDaTela(){
-		if(!this.Anexasdoem)
+		if(!this.AnexadoEm)
 			return false;
 		
 		bool resp = true;
-		for(int linha=Anexasdoem.Linha+1;linha <= Board.board.Info.TotalLinhas-1;linha++){
-			if(Board.board.Tabs[Anexasdoem.Coluna,linha].Visible){
+		for(int linha=AnexadoEm.Linha+1;linha <= Board.board.Info.TotalLinhas-1;linha++){
+			if(Board.board.Tabs[AnexadoEm.Coluna,linha].Visible){
 				resp = false;
 			}
 		}
@@ -685,8 +685,8 @@ public class Token : MonoBehaviour {
 	void Update () {
     	
     	TokenArrow.gameObject.SetActive(FocoChain.gameObject.activeSelf && Board.board.ChainList.Count > 1 && this != Board.board.ChainList.Last());
-		if(Anexasdoem != null){
-			tokenSprite.color = new Color(tokenSprite.color.r,tokenSprite.color.g,tokenSprite.color.b,Anexasdoem.TabSprite.color.a * Alpha);
+		if(AnexadoEm != null){
+			tokenSprite.color = new Color(tokenSprite.color.r,tokenSprite.color.g,tokenSprite.color.b,AnexadoEm.TabSprite.color.a * Alpha);
 			PresoSprite.color = this.tokenSprite.color;
 			ChestSprite.color = this.tokenSprite.color;
 			FakeToken.color = this.tokenSprite.color;
@@ -743,13 +743,13 @@ public class Token : MonoBehaviour {
 				Aparecendo = false;
 			}
 		}
-		if(_anexasdoem != null && !Blocked && FazendoShuffleCom == null && !DOTween.IsTweening(transform)){
-			if(_transform.position.y != Anexasdoem.cachedTrasnform.position.y){
-				if(_transform.position.y > Anexasdoem.cachedTrasnform.position.y){
+		if(_anexadoEm != null && !Blocked && FazendoShuffleCom == null && !DOTween.IsTweening(transform)){
+			if(_transform.position.y != AnexadoEm.cachedTrasnform.position.y){
+				if(_transform.position.y > AnexadoEm.cachedTrasnform.position.y){
 					_transform.Translate(0,-Time.deltaTime * Board.board.Configuration.QuedaSpeed,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.y < Anexasdoem.cachedTrasnform.position.y){
-						_transform.position = new Vector3(_transform.position.x,Anexasdoem.cachedTrasnform.position.y,_transform.position.z);
+					if(_transform.position.y < AnexadoEm.cachedTrasnform.position.y){
+						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y,_transform.position.z);
 						if(Caindo){
 							NeedCheckPrecisaQuicar = 4;
 						}
@@ -759,25 +759,25 @@ public class Token : MonoBehaviour {
 				}else{
 					_transform.Translate(0,Time.deltaTime*300,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.y > Anexasdoem.cachedTrasnform.position.y+30){
-						_transform.position = new Vector3(_transform.position.x,Anexasdoem.cachedTrasnform.position.y+30,_transform.position.z);
+					if(_transform.position.y > AnexadoEm.cachedTrasnform.position.y+30){
+						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y+30,_transform.position.z);
 					}
 				}
 				this.TempoParado = 0;
 				EmMovimento=1;
 			}
-			if(_transform.position.x != Anexasdoem.cachedTrasnform.position.x){
-				if(_transform.position.x < Anexasdoem.cachedTrasnform.position.x){
+			if(_transform.position.x != AnexadoEm.cachedTrasnform.position.x){
+				if(_transform.position.x < AnexadoEm.cachedTrasnform.position.x){
 					_transform.Translate(Time.deltaTime * Board.board.Configuration.QuedaSpeed,0,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.x > Anexasdoem.cachedTrasnform.position.x){
-							_transform.position = new Vector3(Anexasdoem.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+					if(_transform.position.x > AnexadoEm.cachedTrasnform.position.x){
+							_transform.position = new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
 					}
 				}else{
 					_transform.Translate(-Time.deltaTime * Board.board.Configuration.QuedaSpeed,0,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.x < Anexasdoem.cachedTrasnform.position.x){
-						_transform.position = new Vector3(Anexasdoem.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+					if(_transform.position.x < AnexadoEm.cachedTrasnform.position.x){
+						_transform.position = new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
 					}
 				}
 				EmMovimento=1;
@@ -790,9 +790,9 @@ public class Token : MonoBehaviour {
 		this.Blocked = true;
 		this.ShinePos = -1;
 		Board.board.HintTickCount = 0;
-    	if(Info.TipoToken == TipoToken.Token && Anexasdoem && CheckQuebraCoisasEmBaixo){
-			if(Anexasdoem.TokenSpecial > 0 || Anexasdoem.TokenSpecial2>0){
-        		Anexasdoem.KillSpecialTokenIfPossible(this);
+    	if(Info.TipoToken == TipoToken.Token && AnexadoEm && CheckQuebraCoisasEmBaixo){
+			if(AnexadoEm.TokenSpecial > 0 || AnexadoEm.TokenSpecial2>0){
+        		AnexadoEm.KillSpecialTokenIfPossible(this);
 			}
 			CheckObjectiveParticle();
     		JaQuebrouCoisasEmbaixo = true;
@@ -816,15 +816,15 @@ public class Token : MonoBehaviour {
 		if(Info.TipoToken == TipoToken.Chest && !MataChest)
 			return;
 		if(PoolManager.Pools["BoardItems"].IsSpawned(transform)){
-			Anexasdoem = null;
+			AnexadoEm = null;
 			PoolManager.Pools["BoardItems"].Despawn(transform);
 		}
 	}
 	public void Init(BoardTab _startat, bool FadeIn,TipoToken _tipo, int _tokenID = -1){
 		this.Info.Configure(_tipo);
 		gameObject.transform.localScale = Vector3.one;
-		Anexasdoem = _startat;
-		transform.position = new Vector3(Anexasdoem.transform.position.x,Anexasdoem.transform.position.y,Anexasdoem.transform.position.z-10);
+		AnexadoEm = _startat;
+		transform.position = new Vector3(AnexadoEm.transform.position.x,AnexadoEm.transform.position.y,AnexadoEm.transform.position.z-10);
 		TrocaTipo(Info.TokenSprite,_tokenID);
 		Alpha = 0;
 		gameObject.transform.parent = Board.board.transform;
@@ -873,8 +873,8 @@ public class Token : MonoBehaviour {
 		return !Aparecendo && !Morrendo && !Blocked && Info.PodeCair && PresoPattern == string.Empty && !DOTween.IsTweening(transform) && BlockedMatchTickCount<=0;
 	}
 	public void Desanexa(){
-		Anexasdoem.Token = null;
-		Anexasdoem = null;
+		AnexadoEm.Token = null;
+		AnexadoEm = null;
 	}
 	
 	public void FazCombinacao(){
@@ -927,7 +927,7 @@ public class Token : MonoBehaviour {
 					Token token1 = tokensAMatar[i];
 					for(int j=0;j<tokensAMatar.Count;j++){					
 						Token token2 = tokensAMatar[j];
-						if(token2.Anexasdoem.Linha != token1.Anexasdoem.Linha && token2.Anexasdoem.Coluna != token1.Anexasdoem.Coluna){
+						if(token2.AnexadoEm.Linha != token1.AnexadoEm.Linha && token2.AnexadoEm.Coluna != token1.AnexadoEm.Coluna){
 							diferente = true;
 							break;
 						}
@@ -938,7 +938,7 @@ public class Token : MonoBehaviour {
 				}else if(tokensAMatar.Count == 4){
 					tokenOrigemPowerUp.SpawnAoMorrer = "OnboardPowerUp01";
 				}else if(tokensAMatar.Count >= 5){
-					if(tokensAMatar[0].Anexasdoem.Linha == tokensAMatar[1].Anexasdoem.Linha)
+					if(tokensAMatar[0].AnexadoEm.Linha == tokensAMatar[1].AnexadoEm.Linha)
 						tokenOrigemPowerUp.SpawnAoMorrer = "OnboardPowerUp02a";
 					else
 						tokenOrigemPowerUp.SpawnAoMorrer = "OnboardPowerUp02b";
@@ -949,7 +949,7 @@ public class Token : MonoBehaviour {
 			Board.board.Statistics.Bomb++;
 			MasterAudio.PlaySound("sfx-token-match");
 			MasterAudio.PlaySound("sfx_generate_powerup");
-			ScoreEffect.Spawn(30+30*(tokensAMatar.Count-3+(Board.board.ExtraTokenReward?tokensAMatar.Count:0)),tokenOrigem.Anexasdoem.transform.position,Board.board.Statistics.BonusMultiplier);
+			ScoreEffect.Spawn(30+30*(tokensAMatar.Count-3+(Board.board.ExtraTokenReward?tokensAMatar.Count:0)),tokenOrigem.AnexadoEm.transform.position,Board.board.Statistics.BonusMultiplier);
 			Board.board.Statistics.AddBonusMultiplier();					
 			if(Board.board.ExtraTokenReward && EstaNoObjetivo()){
 				ExtraTokenBonus.Spawn(tokensAMatar.Count,this.transform.position,this.tokenSprite.CurrentSprite.name);
@@ -960,7 +960,7 @@ public class Token : MonoBehaviour {
 			if(Board.board.ChainMode)
 				ClearFocusedChainTokens();
 		}else{
-			ScoreEffect.Spawn(30+30*(tokensAMatar.Count-3+(Board.board.ExtraTokenReward?tokensAMatar.Count:0)),tokenOrigem.Anexasdoem.transform.position,Board.board.Statistics.BonusMultiplier);
+			ScoreEffect.Spawn(30+30*(tokensAMatar.Count-3+(Board.board.ExtraTokenReward?tokensAMatar.Count:0)),tokenOrigem.AnexadoEm.transform.position,Board.board.Statistics.BonusMultiplier);
 			Board.board.Statistics.AddBonusMultiplier();					
 			if(Board.board.ExtraTokenReward && EstaNoObjetivo()){
 				ExtraTokenBonus.Spawn(tokensAMatar.Count,this.transform.position,this.tokenSprite.CurrentSprite.name);
@@ -1008,20 +1008,20 @@ public class Token : MonoBehaviour {
 	}
 	void QuebraAnexadoLaterais(){
 		this.JaChecouLaterais = true;
-		if(!this.Anexasdoem)
+		if(!this.AnexadoEm)
 			return;
 		
-		if(Anexasdoem.Left)
-			Anexasdoem.Left.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
+		if(AnexadoEm.Left)
+			AnexadoEm.Left.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
 
-		if(Anexasdoem.Right)
-			Anexasdoem.Right.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
+		if(AnexadoEm.Right)
+			AnexadoEm.Right.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
 
-		if(Anexasdoem.Top)
-			Anexasdoem.Top.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
+		if(AnexadoEm.Top)
+			AnexadoEm.Top.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
 
-		if(Anexasdoem.Down)
-			Anexasdoem.Down.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
+		if(AnexadoEm.Down)
+			AnexadoEm.Down.QuebraSeTiverAlgo(this,Info.TokenSprite=="token02",Info.TokenSprite=="token01");		
 	}
 	bool TemBomba(List<Token> tokensAMatar){
 		foreach(Token item in tokensAMatar){
@@ -1052,7 +1052,7 @@ public class Token : MonoBehaviour {
 		return tokenOrigem;
 	}
 	public void KillMatch(){
-		if(!this.Anexasdoem)
+		if(!this.AnexadoEm)
 			return;
 		if(CheckPreso())
 			return;
@@ -1068,15 +1068,15 @@ public class Token : MonoBehaviour {
 		).SetDelay(0.2F);
 		Mata(1,false);
 		QuebraAnexadoLaterais();
-		Transform particle =  PoolManager.Pools["BoardItems"].Spawn(this.tokenSprite.CurrentSprite.name,this.Anexasdoem.transform.position,Quaternion.identity);
+		Transform particle =  PoolManager.Pools["BoardItems"].Spawn(this.tokenSprite.CurrentSprite.name,this.AnexadoEm.transform.position,Quaternion.identity);
 		particle.GetComponent<ParticleSystem>().randomSeed = (uint)Mathf.RoundToInt((UnityEngine.Random.Range(0,20)));
 	}
 	public bool CheckPreso(){
-		if(!this.Anexasdoem)
+		if(!this.AnexadoEm)
 			return false;
 		if(PresoPattern != string.Empty){
 			if(PresoPattern == "chain"){
-				PoolManager.Pools["BoardItems"].Spawn("prefab_chainbreak",Anexasdoem.PositionCameraInterface(),Quaternion.identity);
+				PoolManager.Pools["BoardItems"].Spawn("prefab_chainbreak",AnexadoEm.PositionCameraInterface(),Quaternion.identity);
 				PresoPattern = string.Empty;
 				MasterAudio.PlaySound("sfx-breaking-chain-tile");
 				Board.board.Objectives.Chain.QtdeCompleted++;
@@ -1127,12 +1127,12 @@ public class Token : MonoBehaviour {
 		}
 	}
 	public void MovePara(int coluna, int linha){
-		Anexasdoem = Board.board.Tabs[coluna,linha];
+		AnexadoEm = Board.board.Tabs[coluna,linha];
 		Board.board.Tabs[coluna,linha].Token = this;
-		transform.position = new Vector3(Anexasdoem.transform.position.x,Anexasdoem.transform.position.y,Anexasdoem.transform.position.z);
+		transform.position = new Vector3(AnexadoEm.transform.position.x,AnexadoEm.transform.position.y,AnexadoEm.transform.position.z);
 	}
 	public void Derruba(int Col, int Row){
-		Anexasdoem = Board.board.Tabs[Col,Row];
+		AnexadoEm = Board.board.Tabs[Col,Row];
 		Board.board.Tabs[Col,Row].Token = this;
 		NeedCheckPrecisaQuicar = 0;
 		Caindo = true;
@@ -1153,12 +1153,12 @@ public class Token : MonoBehaviour {
 		FazendoShuffleCom = null;
 	}
 	public void TrocaPosicaoCom(Token _token){
-		BoardTab tab = Anexasdoem;
-		BoardTab tab2 = _token.Anexasdoem;
+		BoardTab tab = AnexadoEm;
+		BoardTab tab2 = _token.AnexadoEm;
 		Desanexa();
 		FazendoShuffleCom.Desanexa();
-		Anexasdoem = tab2;
-		_token.Anexasdoem = tab;
+		AnexadoEm = tab2;
+		_token.AnexadoEm = tab;
 	}
 	public bool CombinaCom(params Token[] boardTokens){
 		foreach(Token token in boardTokens){
@@ -1184,16 +1184,16 @@ public class Token : MonoBehaviour {
 		transform.DOShakeRotation(1/_speed,new Vector3(0,0,20),10,90);
 	}
 	public bool NaPosicaoAnexado(){
-		return _transform.position.x == Anexasdoem.cachedTrasnform.position.x && _transform.position.y == Anexasdoem.cachedTrasnform.position.y;
+		return _transform.position.x == AnexadoEm.cachedTrasnform.position.x && _transform.position.y == AnexadoEm.cachedTrasnform.position.y;
 	}
 	public void CheckCombinandoCom(){
 		CombinandoCom.Clear();
 		CombinandoComColuna.Clear();
 		CombinandoComLinha.Clear();
-		if(!this.Anexasdoem)
+		if(!this.AnexadoEm)
 			return;
-		for(int coluna = Anexasdoem.Coluna-1; coluna > 0; coluna--){
-			BoardTab tab = Board.board.Tabs[coluna,Anexasdoem.Linha];
+		for(int coluna = AnexadoEm.Coluna-1; coluna > 0; coluna--){
+			BoardTab tab = Board.board.Tabs[coluna,AnexadoEm.Linha];
 			if(tab.TemAlgo(false) && tab.Token.PodeCombinar() && tab.Token.TokenID==TokenID){
 				CombinandoComColuna.Add(tab.Token);
 				if(tab.Token.Aparecendo){
@@ -1203,8 +1203,8 @@ public class Token : MonoBehaviour {
 				break;
 			}
 		}
-    	for(int coluna = Anexasdoem.Coluna+1; coluna < Board.board.Info.TotalColunas-1;	coluna++){
-    		BoardTab tab = Board.board.Tabs[coluna,Anexasdoem.Linha];
+    	for(int coluna = AnexadoEm.Coluna+1; coluna < Board.board.Info.TotalColunas-1;	coluna++){
+    		BoardTab tab = Board.board.Tabs[coluna,AnexadoEm.Linha];
 			if(tab.TemAlgo(false) && tab.Token.PodeCombinar() && tab.Token.TokenID==TokenID){
 				CombinandoComColuna.Add(tab.Token);
 				if(tab.Token.Aparecendo){
@@ -1217,8 +1217,8 @@ public class Token : MonoBehaviour {
 		if(CombinandoComColuna.Count<2){
 			CombinandoComColuna.Clear();
 		}
-		for(int linha = Anexasdoem.Linha-1; linha > 0; linha--){
-			BoardTab tab = Board.board.Tabs[Anexasdoem.Coluna,linha];
+		for(int linha = AnexadoEm.Linha-1; linha > 0; linha--){
+			BoardTab tab = Board.board.Tabs[AnexadoEm.Coluna,linha];
 			if(tab.TemAlgo(false) && tab.Token.PodeCombinar() && tab.Token.TokenID==TokenID){
 				CombinandoComLinha.Add(tab.Token);
 				if(tab.Token.Aparecendo){
@@ -1228,8 +1228,8 @@ public class Token : MonoBehaviour {
 				break;
 			}
     	}
-		for(int linha = Anexasdoem.Linha+1; linha < Board.board.Info.TotalLinhas-1; linha++){
-			BoardTab tab = Board.board.Tabs[Anexasdoem.Coluna,linha];
+		for(int linha = AnexadoEm.Linha+1; linha < Board.board.Info.TotalLinhas-1; linha++){
+			BoardTab tab = Board.board.Tabs[AnexadoEm.Coluna,linha];
 			if(tab.TemAlgo(false) && tab.Token.PodeCombinar() && tab.Token.TokenID==TokenID){
 				CombinandoComLinha.Add(tab.Token);
 				if(tab.Token.Aparecendo){
@@ -1312,7 +1312,7 @@ public class Token : MonoBehaviour {
 		return false;
 	}
 	bool CheckThing(int offX=0, int offY=0){
-		Token token = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna+offX,Anexasdoem.Linha+offY);
+		Token token = Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna+offX,AnexadoEm.Linha+offY);
 		if(token && token.Info.TipoToken == TipoToken.Token && token.PodeFocar()){
 			token.KillWithBlackThing(this);
 			return true;
@@ -1353,7 +1353,7 @@ public class Token : MonoBehaviour {
 	}
 	public IEnumerator KillToken(float _Delay,float Speed=1){
 		yield return new WaitForSeconds(_Delay);
-		if(!Anexasdoem.QuebraSeTiverAlgo(this,false,false)){
+		if(!AnexadoEm.QuebraSeTiverAlgo(this,false,false)){
 			if(Mata(1,true)){
 				transform.DOScale(new Vector3(0,0,1),0.5F * Speed);
 			}else{

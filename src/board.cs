@@ -787,69 +787,69 @@ public class Board : MonoBehaviour {
             if (!t.PodeFocar(true)) continue;
 
             //---- Tokens para mover para direita.
-            if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha)) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 2, t.Anexasdoem.Linha), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 3, t.Anexasdoem.Linha))) {
+            if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha)) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 2, t.AnexadoEm.Linha), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 3, t.AnexadoEm.Linha))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha + 2))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha + 2))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha + 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha + 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha - 2))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha - 2))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, t.transform.position);
                 return true;
             }
             
             //---- Tokens para mover para esquerda.
-            if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha)) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 2, t.Anexasdoem.Linha), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 3, t.Anexasdoem.Linha))) {
+            if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha)) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 2, t.AnexadoEm.Linha), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 3, t.AnexadoEm.Linha))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha + 2))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha + 2))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha - 2))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha - 2))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha + 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha + 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, t.transform.position);
                 return true;
             }
             
             //---- Tokens para mover para cima.
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 2, t.Anexasdoem.Linha - 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 2, t.AnexadoEm.Linha - 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha - 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha - 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 2, t.Anexasdoem.Linha - 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha - 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 2, t.AnexadoEm.Linha - 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, t.transform.position);
                 return true;
             }
 
             //---- Tokens para mover para baixo.
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 2, t.Anexasdoem.Linha + 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 2, t.AnexadoEm.Linha + 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna + 1, t.Anexasdoem.Linha + 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna + 1, t.AnexadoEm.Linha + 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 1, t.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(t.Anexasdoem.Coluna - 2, t.Anexasdoem.Linha + 1))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 1, t.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(t.AnexadoEm.Coluna - 2, t.AnexadoEm.Linha + 1))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, t.transform.position);
                 return true;
             }
-            if (BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1) != null && BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 2), BoardTokenInColunaLinha(t.Anexasdoem.Coluna, t.Anexasdoem.Linha + 3))) {
+            if (BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1) != null && BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 1).PodeFocar(true) && t.CombinaCom(BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 2), BoardTokenInColunaLinha(t.AnexadoEm.Coluna, t.AnexadoEm.Linha + 3))) {
                 if (!OnlyCheck) LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, t.transform.position);
                 return true;
             }
@@ -1065,35 +1065,35 @@ public class Board : MonoBehaviour {
         for (int i = 1; i < board.ChainList.Count; i++) {
             tk2dSprite arrow = board.ChainList[i - 1].TokenArrow;
             arrow.gameObject.SetActive(true);
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna + 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna + 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha) {
                 arrow.transform.localPosition = new Vector3(35, 0, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 0);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna - 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna - 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha) {
                 arrow.transform.localPosition = new Vector3(-35, 0, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 180);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha - 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha - 1) {
                 arrow.transform.localPosition = new Vector3(0, 35, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 90);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna - 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha - 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna - 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha - 1) {
                 arrow.transform.localPosition = new Vector3(-30, +30, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 135);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna + 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha - 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna + 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha - 1) {
                 arrow.transform.localPosition = new Vector3(+30, +30, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 45);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha + 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha + 1) {
                 arrow.transform.localPosition = new Vector3(0, -35, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 270);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna - 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha + 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna - 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha + 1) {
                 arrow.transform.localPosition = new Vector3(-30, -30, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 225);
             }
-            if (board.ChainList[i].Anexasdoem.Coluna == board.ChainList[i - 1].Anexasdoem.Coluna + 1 && board.ChainList[i].Anexasdoem.Linha == board.ChainList[i - 1].Anexasdoem.Linha + 1) {
+            if (board.ChainList[i].AnexadoEm.Coluna == board.ChainList[i - 1].AnexadoEm.Coluna + 1 && board.ChainList[i].AnexadoEm.Linha == board.ChainList[i - 1].AnexadoEm.Linha + 1) {
                 arrow.transform.localPosition = new Vector3(+30, -30, -1);
                 arrow.transform.localEulerAngles = new Vector3(0, 0, 315);
             }

@@ -23,7 +23,7 @@ public class LevelTests
             Assert.Equal(1, Board.board.Statistics.Movements);
             Assert.True(Board.board.Statistics.Score > 0);
             Assert.Equal(3, Board.board.Objectives.Token1.QtdeCompleted);
-            Assert.Equal(64, Board.board.TokenList.Count(t => t.Anexasdoem != null));
+            Assert.Equal(64, Board.board.TokenList.Count(t => t.AnexadoEm != null));
             Assert.Equal("19", play.Show("LevelInterface.MovementsLeftLabel.text"));
         }
     }

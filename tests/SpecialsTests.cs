@@ -40,7 +40,7 @@ public class SpecialsTests
             play.Run("mouse down 4,4", "mouse up 4,4", "mouse down 4,4", "mouse up 4,4", "wait 4");
             Assert.Equal(0, Count(TipoToken.OnboardPowerUp01));
             Assert.Equal(8, Board.board.Statistics.Tokens);
-            Assert.Equal(64, Board.board.TokenList.Count(t => t.Anexasdoem != null));
+            Assert.Equal(64, Board.board.TokenList.Count(t => t.AnexadoEm != null));
         }
     }
 
