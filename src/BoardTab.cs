@@ -118,7 +118,7 @@ public class BoardTab : MonoBehaviour {
    [SerializeField] Token _token = null;
    public tk2dSprite border1Sprite, border2Sprite, border3Sprite, border4Sprite;
    bool _visible = false;
-   public Transform cachedTrasnform;
+   public Transform cachedTransform;
    public tk2dSprite SpriteTokenSpecial, SpriteTokenSpecial2, SpriteTokenSpecialGlow;
    public tk2dSprite TabSprite;
    public bool Wood;
@@ -142,7 +142,7 @@ public class BoardTab : MonoBehaviour {
 
 
    void Awake() {
-	cachedTrasnform=transform;
+	cachedTransform=transform;
    }
    void Start() {
    }

@@ -22,7 +22,7 @@ public class HeroBar : MonoBehaviour
     public Hero ActiveHero;
     public bool Using = false;
     public int QtdeLeft = 0;
-    public int QtdeLefOnUse = 0;
+    public int QtdeLeftOnUse = 0;
     public static HeroBar instance;
 
     public float FillAmount;
@@ -118,7 +118,7 @@ public class HeroBar : MonoBehaviour
 
             if (ActiveHero.name == "Sorceress(Clone)")
             {
-                QtdeLeft = QtdeLefOnUse - (Board.board.Statistics.Movements - ActiveHero.LastMoveUnlocked);
+                QtdeLeft = QtdeLeftOnUse - (Board.board.Statistics.Movements - ActiveHero.LastMoveUnlocked);
                 if (QtdeLeft <= 0)
                 {
                     Board.board.ChainMode = false;
@@ -361,7 +361,7 @@ public class HeroBar : MonoBehaviour
             Using = true;
             SkillQtdeLeft.gameObject.SetActive(true);
             QtdeLeft = (Main.main.player.SaveData.GameMode == GameMode.gmNormal) ?   6 : System.Math.Min(Board.board.Info.MovementsLimit - Board.board.Statistics.Movements, 6);
-            QtdeLefOnUse = QtdeLeft;
+            QtdeLeftOnUse = QtdeLeft;
             SkillUse.gameObject.SetActive(true);
             btSkillGroupUse.DOFade(1, 0.5f);
             ActiveHero.LastMoveUnlocked = Board.board.Statistics.Movements;

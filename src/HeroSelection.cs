@@ -112,7 +112,7 @@ public class HeroSelection : MonoBehaviour
 
 		this.CurrentLevelInfo = BoardSaveLoad.LoadObjectives(Main.main.player.SaveData.Level);
 		
-		this.UpdataLabelButtons();
+		this.UpdateLabelButtons();
 
 		foreach (var item in this.ObjectiveBar.transform)
 		{
@@ -260,10 +260,10 @@ public class HeroSelection : MonoBehaviour
 			}
 		}
 		
-		this.UpdataLabelButtons();
+		this.UpdateLabelButtons();
 	}
 
-	void UpdataLabelButtons()
+	void UpdateLabelButtons()
 	{
 		int Id = int.Parse(this.Atual.name.Replace("Hero0",""));
 		this.labelHeroName.text = I2.Loc.LocalizationManager.GetTermTranslation($"hero_0{Id}_name");

@@ -299,7 +299,7 @@ public class LevelInterface : MonoBehaviour
         Loading.instance.LoadLevel("mainmenu");
     }
 
-    public void FazShuffle(float PorcetamgemToRemove = 0f)
+    public void FazShuffle(float PorcentagemToRemove = 0f)
     {
         Main.main.SetBlockedUITickCount(1.2f * 3f);
 
@@ -313,7 +313,7 @@ public class LevelInterface : MonoBehaviour
         HammerBig.transform.DOLocalRotate(new Vector3(0f, 0f, 180f), 0.5f, RotateMode.LocalAxisAdd).SetDelay(1.7f).SetEase(Ease.OutBack).OnComplete(
             () => {
                 CameraShake.ShakeAll();
-                Board.board.FazShuffle(PorcetamgemToRemove);
+                Board.board.FazShuffle(PorcentagemToRemove);
             }
         );
         MasterAudio.PlaySound("sfx_hammer", 1f, null, 1.65f, null, false, false);

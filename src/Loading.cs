@@ -15,14 +15,14 @@ public class Loading : MonoBehaviour
     public Image Black;
     public CanvasGroup CanvasGroup;
     public TMPro.TextMeshProUGUI label;
-    public RectTransform FillBarr;
+    public RectTransform FillBar;
     public CanvasGroup LoadingGroup;
     public Image Halo;
     public RectTransform GameLogo;
 
     public static string LevelToLoad = "";
     public string NeedBackTo = "";
-    public static string LasttLevelLoaded = "mainmenu";
+    public static string LastLevelLoaded = "mainmenu";
     public string LoadingText;
 
     public void Awake()
@@ -62,7 +62,7 @@ public class Loading : MonoBehaviour
 
         LevelToLoad = _name;
         if (LevelToLoad != "credits")
-            LasttLevelLoaded = LevelToLoad;
+            LastLevelLoaded = LevelToLoad;
 
         gameObject.SetActive(true);
 
@@ -80,7 +80,7 @@ public class Loading : MonoBehaviour
 
     IEnumerator LoadLevelNow(string _name, bool FadeIn)
     {
-        FillBarr.sizeDelta = new Vector2(10, 56f);
+        FillBar.sizeDelta = new Vector2(10, 56f);
 
 
         while (Utils.ModalDialogs.Count > 0)
@@ -125,7 +125,7 @@ public class Loading : MonoBehaviour
                 c += 0.01f;
             }
 
-            FillBarr.sizeDelta = new Vector2(10 + (468 * c), 56);
+            FillBar.sizeDelta = new Vector2(10 + (468 * c), 56);
             yield return new WaitForSeconds(.01f);
         }
         
@@ -192,7 +192,7 @@ public class Loading : MonoBehaviour
 
     public void PreFadeIn(string _level)
     {
-        FillBarr.sizeDelta = new Vector2(10, 56);
+        FillBar.sizeDelta = new Vector2(10, 56);
         LoadingNow = true;
         Main.main.SetBlockedUITickCount(100);
         gameObject.SetActive(true);

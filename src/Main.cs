@@ -139,7 +139,7 @@ public class Main : MonoBehaviour
 	    if (NeedChangeResolution)
 	    {
 		    NeedChangeResolution = false;
-		    ChangeGameRosolution();
+		    ChangeGameResolution();
 	    }
 	    if (Input.GetKeyDown(KeyCode.Escape))
 	    {
@@ -238,11 +238,11 @@ public class Main : MonoBehaviour
 	public IEnumerator ChangeResolutionMac(bool _fullscreen)
 	{
 		yield return new WaitForSeconds(0.2f);
-		ChangeGameRosolution();
+		ChangeGameResolution();
 		yield return new WaitForSeconds(0.5f);
-		ChangeGameRosolution();
+		ChangeGameResolution();
 		yield return new WaitForSeconds(1f);
-		ChangeGameRosolution();
+		ChangeGameResolution();
 		
 		if (main.SaveData.FullScreen == false)
 		{
@@ -250,7 +250,7 @@ public class Main : MonoBehaviour
 		}
 	}
 
-	private void ChangeGameRosolution()
+	private void ChangeGameResolution()
 	{
 		if (main.SaveData.FullScreen == false)
 		{

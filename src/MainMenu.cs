@@ -33,7 +33,7 @@ public class MainMenu : MonoBehaviour
 
 	void Start()
 	{
-		Loading.LasttLevelLoaded = "mainmenu";
+		Loading.LastLevelLoaded = "mainmenu";
 		if (Main.main.player == null || Main.main.SaveData.ActivePlayerIndex == -1 || Main.main.player.SaveData.Name == string.Empty)
 		{
 			if (Main.main.SaveData.playerList.Count == 0)

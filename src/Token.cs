@@ -329,7 +329,7 @@ public class Token : MonoBehaviour {
 	}
 	public static Token RandomTokenPreso(){
 		List<Token> tokens = new List<Token>();
-		List<Token> nomal = new List<Token>();
+		List<Token> normal = new List<Token>();
 		foreach(Token token in Board.board.TokenList){
 			if(token && token.Info.TipoToken != TipoToken.Token){
 				if(!token.Aparecendo && !token.Morrendo && !token.Blocked && token.BlockedMatchTickCount <= 0 && !DOTween.IsTweening(token.transform)){
@@ -337,14 +337,14 @@ public class Token : MonoBehaviour {
 				}
 			}else if(token && token.Info.TipoToken == TipoToken.Token){
 				if(token.PresoPattern != string.Empty || token.AnexadoEm.TokenSpecial > 0){
-					nomal.Add(token);
+					normal.Add(token);
 				}
 			}
 		}
 		if(tokens.Count>0){			
 			return tokens[UnityEngine.Random.Range(0,tokens.Count)];
-		}else if(nomal.Count>0){			
-			return nomal[UnityEngine.Random.Range(0,nomal.Count)];
+		}else if(normal.Count>0){			
+			return normal[UnityEngine.Random.Range(0,normal.Count)];
 		}
 
 		return null;
@@ -531,13 +531,13 @@ public class Token : MonoBehaviour {
 		
 		FazendoSwapCom = trocaCom;
 		trocaCom.FazendoSwapCom = this;
-		BoardTab tabSawp = trocaCom.AnexadoEm;
-		BoardTab tabSemis = this.AnexadoEm;
+		BoardTab tabSwap = trocaCom.AnexadoEm;
+		BoardTab tabThis = this.AnexadoEm;
 		trocaCom.AnexadoEm = null;
 		AnexadoEm = null;
 		
-		AnexadoEm = tabSawp;
-		trocaCom.AnexadoEm = tabSemis;
+		AnexadoEm = tabSwap;
+		trocaCom.AnexadoEm = tabThis;
 		if(!Voltando){
 			this.transform.DOMove(trocaCom.transform.position,0.2F).SetEase(Ease.OutSine).OnComplete(AcabouSwap);
 		}else{
@@ -645,7 +645,7 @@ public class Token : MonoBehaviour {
 		}
 		_TokenSelecionadoEffect.enabled = AnexadoEm != null && (Board.board.TokenSelecionado == this || Board.board.TokensSelecionados.Contains(this));
 		
-		_transform.localEulerAngles = -new Vector3(Board.board.cachedTrasnform.localEulerAngles.x,Board.board.cachedTrasnform.localEulerAngles.y,Board.board.cachedTrasnform.localEulerAngles.z+Rotation);
+		_transform.localEulerAngles = -new Vector3(Board.board.cachedTransform.localEulerAngles.x,Board.board.cachedTransform.localEulerAngles.y,Board.board.cachedTransform.localEulerAngles.z+Rotation);
 		if(LevelPowerUpBar.instance){
 			if(LevelPowerUpBar.instance.ActivePowerUp == null && !Board.board.UsingArrow){
 				FocoChain.gameObject.SetActive(false);
@@ -744,12 +744,12 @@ public class Token : MonoBehaviour {
 			}
 		}
 		if(_anexadoEm != null && !Blocked && FazendoShuffleCom == null && !DOTween.IsTweening(transform)){
-			if(_transform.position.y != AnexadoEm.cachedTrasnform.position.y){
-				if(_transform.position.y > AnexadoEm.cachedTrasnform.position.y){
+			if(_transform.position.y != AnexadoEm.cachedTransform.position.y){
+				if(_transform.position.y > AnexadoEm.cachedTransform.position.y){
 					_transform.Translate(0,-Time.deltaTime * Board.board.Configuration.QuedaSpeed,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.y < AnexadoEm.cachedTrasnform.position.y){
-						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y,_transform.position.z);
+					if(_transform.position.y < AnexadoEm.cachedTransform.position.y){
+						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTransform.position.y,_transform.position.z);
 						if(Caindo){
 							NeedCheckPrecisaQuicar = 4;
 						}
@@ -759,25 +759,25 @@ public class Token : MonoBehaviour {
 				}else{
 					_transform.Translate(0,Time.deltaTime*300,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.y > AnexadoEm.cachedTrasnform.position.y+30){
-						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y+30,_transform.position.z);
+					if(_transform.position.y > AnexadoEm.cachedTransform.position.y+30){
+						_transform.position = new Vector3(_transform.position.x,AnexadoEm.cachedTransform.position.y+30,_transform.position.z);
 					}
 				}
 				this.TempoParado = 0;
 				EmMovimento=1;
 			}
-			if(_transform.position.x != AnexadoEm.cachedTrasnform.position.x){
-				if(_transform.position.x < AnexadoEm.cachedTrasnform.position.x){
+			if(_transform.position.x != AnexadoEm.cachedTransform.position.x){
+				if(_transform.position.x < AnexadoEm.cachedTransform.position.x){
 					_transform.Translate(Time.deltaTime * Board.board.Configuration.QuedaSpeed,0,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.x > AnexadoEm.cachedTrasnform.position.x){
-							_transform.position = new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+					if(_transform.position.x > AnexadoEm.cachedTransform.position.x){
+							_transform.position = new Vector3(AnexadoEm.cachedTransform.position.x,_transform.position.y,_transform.position.z);
 					}
 				}else{
 					_transform.Translate(-Time.deltaTime * Board.board.Configuration.QuedaSpeed,0,0);
 					Board.board.ParadoTickCount = 0;
-					if(_transform.position.x < AnexadoEm.cachedTrasnform.position.x){
-						_transform.position = new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+					if(_transform.position.x < AnexadoEm.cachedTransform.position.x){
+						_transform.position = new Vector3(AnexadoEm.cachedTransform.position.x,_transform.position.y,_transform.position.z);
 					}
 				}
 				EmMovimento=1;
@@ -1184,7 +1184,7 @@ public class Token : MonoBehaviour {
 		transform.DOShakeRotation(1/_speed,new Vector3(0,0,20),10,90);
 	}
 	public bool NaPosicaoAnexado(){
-		return _transform.position.x == AnexadoEm.cachedTrasnform.position.x && _transform.position.y == AnexadoEm.cachedTrasnform.position.y;
+		return _transform.position.x == AnexadoEm.cachedTransform.position.x && _transform.position.y == AnexadoEm.cachedTransform.position.y;
 	}
 	public void CheckCombinandoCom(){
 		CombinandoCom.Clear();

@@ -58,7 +58,7 @@ public class Board : MonoBehaviour {
         }
     }
 
-    public Transform cachedTrasnform = null;
+    public Transform cachedTransform = null;
 
     public Vector3 currentRotation = new Vector3(0, 0, 0);
     public Vector3 desiredRotation = new Vector3(0, 0, 0);
@@ -69,7 +69,7 @@ public class Board : MonoBehaviour {
         board = this;
         Info.AvailableTokens = new List<string>();
         Statistics = new BoardStatistics();
-        cachedTrasnform = transform;
+        cachedTransform = transform;
         SpawnLevelItemMinSpawn = 10;
     }
 
