@@ -48,10 +48,10 @@ public class BoardEditorLevelTokens
         else Token6.gameObject.SetActive(false);
     }
 
-    private void UpdateToken(GameObject token1, string _token)
+    private void UpdateToken(GameObject token, string _token)
     {
-        token1.gameObject.SetActive(true);
-        token1.GetComponent<tk2dSprite>().SetSprite(_token);
+        token.gameObject.SetActive(true);
+        token.GetComponent<tk2dSprite>().SetSprite(_token);
     }
 }
 

@@ -66,7 +66,7 @@ public class Hero : MonoBehaviour {
         }
     }
 
-    public IEnumerator Spawn5PowerUps() {
+    public IEnumerator Spawn3PowerUps() {
         var Contador = 0;
         while (Contador < 3) {
             Contador++;

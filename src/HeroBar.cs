@@ -317,7 +317,7 @@ public class HeroBar : MonoBehaviour
             ActiveHero.LastMoveUnlocked = Board.board.Statistics.Movements;
             ActiveHero.LastTokensUnlocked = Board.board.Statistics.Tokens;
 
-            ActiveHero.StartCoroutine(ActiveHero.Spawn5PowerUps());
+            ActiveHero.StartCoroutine(ActiveHero.Spawn3PowerUps());
             ActiveHero.SpineSkeleton.state.SetAnimation(0, "Win", false);
             ActiveHero.SpineSkeleton.state.AddAnimation(0, "Basic", true, 0);
             UpdateFillAmount();

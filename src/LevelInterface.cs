@@ -405,12 +405,12 @@ public class LevelInterface : MonoBehaviour
                 }
                 else if ((Board.board.Statistics.Movements >= 4) && (CheckNeedShowHelp(1, new string[1] { "help_taskbar"}, 50f, 0, () =>
                 {
-                    foreach (LevelObjective token in LevelObjectives.instance.Objectives)
+                    foreach (LevelObjective objective in LevelObjectives.instance.Objectives)
                     {
-                        token.gameObject.layer = LayerMask.NameToLayer("Default");
-                        if (token.GetComponentInChildren<TMPro.TextMeshPro>() != null)
+                        objective.gameObject.layer = LayerMask.NameToLayer("Default");
+                        if (objective.GetComponentInChildren<TMPro.TextMeshPro>() != null)
                         {
-                            token.GetComponentInChildren<TMPro.TextMeshPro>().gameObject.layer = LayerMask.NameToLayer("Default");
+                            objective.GetComponentInChildren<TMPro.TextMeshPro>().gameObject.layer = LayerMask.NameToLayer("Default");
                         }
                     }
                     this.ArrowHelp.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).OnComplete(() => {
@@ -423,12 +423,12 @@ public class LevelInterface : MonoBehaviour
                     this.ArrowHelp.transform.localScale = new Vector3(0f, 0f, 1f);
                     this.ArrowHelp.transform.DOScale(new Vector3(-0.7142857f, 0.7142857f, 0.7142857f), 1f);
                     this.ArrowHelp.gameObject.SetActive(true);
-                    foreach (LevelObjective token in LevelObjectives.instance.Objectives)
+                    foreach (LevelObjective objective in LevelObjectives.instance.Objectives)
                     {
-                        token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                        if (token.GetComponentInChildren<TMPro.TextMeshPro>() != null)
+                        objective.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                        if (objective.GetComponentInChildren<TMPro.TextMeshPro>() != null)
                         {
-                            token.GetComponentInChildren<TMPro.TextMeshPro>().gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                            objective.GetComponentInChildren<TMPro.TextMeshPro>().gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                         }
                     }
                 }

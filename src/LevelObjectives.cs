@@ -78,25 +78,25 @@ public class LevelObjectives : MonoBehaviour
 
     private void AddObjective(string image, string spriteId, BoardObjective _objective)
     {
-        GameObject gameObject = (GameObject)Instantiate(Resources.Load("Prefabs/LevelObjective"));
-        gameObject.transform.SetParent(this.transform);
-        LevelObjective component = gameObject.GetComponent<LevelObjective>();
-        component.Set(spriteId, _objective);
+        GameObject objectiveObject = (GameObject)Instantiate(Resources.Load("Prefabs/LevelObjective"));
+        objectiveObject.transform.SetParent(this.transform);
+        LevelObjective levelObjective = objectiveObject.GetComponent<LevelObjective>();
+        levelObjective.Set(spriteId, _objective);
 
         if(spriteId == "chest_closed")
-            gameObject.GetComponent<tk2dSprite>().scale = new Vector3(0.5f, 0.5f, 0.5f);
+            objectiveObject.GetComponent<tk2dSprite>().scale = new Vector3(0.5f, 0.5f, 0.5f);
         else
-            gameObject.GetComponent<tk2dSprite>().scale = new Vector3(0.85f, 0.85f, 0.85f);
-        this.Objectives.Add(component);
+            objectiveObject.GetComponent<tk2dSprite>().scale = new Vector3(0.85f, 0.85f, 0.85f);
+        this.Objectives.Add(levelObjective);
     }
 
     public LevelObjective GetSpecialObjective(BoardObjective _qual)
     {
-        foreach (LevelObjective current in this.Objectives)
+        foreach (LevelObjective objective in this.Objectives)
         {
-            if (current.Objective == _qual)
+            if (objective.Objective == _qual)
             {
-                return current;
+                return objective;
             }
         }
         return null;

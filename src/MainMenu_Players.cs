@@ -35,23 +35,23 @@ public class MainMenu_Players : MonoBehaviour {
 		}
 
 		int i = 1;
-		int r = 0;
+		int playerIndex = 0;
 		foreach (Player Player in Main.main.SaveData.playerList) {
-			Transform ba = Background.gameObject.transform.FindChild("Player" + i);
-			if (ba) {
-				ba.transform.FindChild("ButtonLabel").GetComponent<TMPro.TextMeshProUGUI>().text = Player.SaveData.Name;
+			Transform playerButton = Background.gameObject.transform.FindChild("Player" + i);
+			if (playerButton) {
+				playerButton.transform.FindChild("ButtonLabel").GetComponent<TMPro.TextMeshProUGUI>().text = Player.SaveData.Name;
 				if (Main.main.player != null)
 					if (Player.SaveData.Name == Main.main.player.SaveData.Name) {
-						ba.GetComponent<Toggle>().isOn = true;
-						SelectedIndex = r;
+						playerButton.GetComponent<Toggle>().isOn = true;
+						SelectedIndex = playerIndex;
 					} else {
-						ba.GetComponent<Toggle>().isOn = false;
+						playerButton.GetComponent<Toggle>().isOn = false;
 					}
-				ba.gameObject.GetComponent<Toggle>().interactable = true;
-				ba.gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>().enabled = true;
+				playerButton.gameObject.GetComponent<Toggle>().interactable = true;
+				playerButton.gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>().enabled = true;
 				i++;
 			} 
-			r++;
+			playerIndex++;
 		}
 
 		for (; i <= 5; i++) {

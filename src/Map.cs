@@ -90,10 +90,10 @@ public class Map : MonoBehaviour
                 NeedFocusButtonTickCount -= Time.fixedDeltaTime;
                 if (NeedFocusButtonTickCount <= 0 && MapLevel.ActiveMapLevelButton != null)
                 {
-                    var ActiveButton = MapLevel.ActiveMapLevelButton.GetComponent<RectTransform>().anchoredPosition.y;
+                    var ActiveButtonY = MapLevel.ActiveMapLevelButton.GetComponent<RectTransform>().anchoredPosition.y;
                     // The target y is 2064 minus the button's y, clamped to 768..3264. A button at
                     // y 500 gives 1564; a button at y 2000 gives 64, which is clamped to 768.
-                    Content.DOAnchorPos(new Vector2(Content.anchoredPosition.x, Mathf.Clamp(2064 - ActiveButton, 768, 3264)), 2).SetEase(Ease.InOutSine);
+                    Content.DOAnchorPos(new Vector2(Content.anchoredPosition.x, Mathf.Clamp(2064 - ActiveButtonY, 768, 3264)), 2).SetEase(Ease.InOutSine);
                     // Zero stops the countdown for good, because it only runs while the value is
                     // above 0.
                     NeedFocusButtonTickCount = 0;
