@@ -88,11 +88,9 @@ public class BoardStatistics
         }
 
         BoardTab[,] tabs = Board.board.Tabs;
-        int length = tabs.GetLength(0);
-        int length2 = tabs.GetLength(1);
-        for (int i = 0; i < length; i++)
+        for (int i = 0; i < tabs.GetLength(0); i++)
         {
-            for (int j = 0; j < length2; j++)
+            for (int j = 0; j < tabs.GetLength(1); j++)
             {
                 BoardTab boardTab = tabs[i, j];
                 if (boardTab.TokenSpecial == 1)
@@ -106,7 +104,7 @@ public class BoardStatistics
                     Metal++;
                 }
 
-                if (!(boardTab.Token == null))
+                if (boardTab.Token != null)
                 {
                     if (boardTab.Token.Info.TipoToken == TipoToken.Ice)
                     {
@@ -192,7 +190,7 @@ public class BoardObjective
     {
         // This needs a LevelObjective, a positive target and unfinished progress, so empty slots
         // are never reported as pending.
-        return (bool)LevelObjective && Qtde > 0 && QtdeCompleted < Qtde;
+        return LevelObjective && Qtde > 0 && QtdeCompleted < Qtde;
     }
 
     /// <summary>
@@ -201,7 +199,7 @@ public class BoardObjective
     /// </summary>
     public bool Completed()
     {
-        return !(bool)LevelObjective || QtdeCompleted >= Qtde;
+        return !LevelObjective || QtdeCompleted >= Qtde;
     }
 }
 
@@ -338,12 +336,11 @@ public class BoardInfo
     /// </summary>
     public void CalculateScore()
     {
-        int num = 0;
         // This counts objective kinds, not their quantities, and leaves Chest out because chests
         // are priced per unit on the next line.
-        num = ((Board.board.Objectives.Chain.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Crystal.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Ice.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Lava.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Stone.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Thing.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Metal.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.SpecialToken1.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token1.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token2.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token3.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token4.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token5.Qtde > 0) ? 1 : 0);
-        Star1Score = Board.board.Objectives.Chest.Qtde * 5000 + num * 5000;
-        Star2Score = Mathf.RoundToInt((float)Star1Score * 1.3f);
-        Star3Score = Mathf.RoundToInt((float)Star1Score * 1.5f);
+        int objectiveKinds = ((Board.board.Objectives.Chain.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Crystal.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Ice.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Lava.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Stone.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Thing.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Metal.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.SpecialToken1.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token1.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token2.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token3.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token4.Qtde > 0) ? 1 : 0) + ((Board.board.Objectives.Token5.Qtde > 0) ? 1 : 0);
+        Star1Score = Board.board.Objectives.Chest.Qtde * 5000 + objectiveKinds * 5000;
+        Star2Score = Mathf.RoundToInt(Star1Score * 1.3f);
+        Star3Score = Mathf.RoundToInt(Star1Score * 1.5f);
     }
 }

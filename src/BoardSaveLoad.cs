@@ -136,8 +136,7 @@ public class BoardSaveLoad
 		
 		if (jsonBytes != null)
 		{
-			string jsonString = string.Empty;
-			jsonString = Encoding.UTF8.GetString(jsonBytes,0,jsonBytes.Length);
+			string jsonString = Encoding.UTF8.GetString(jsonBytes,0,jsonBytes.Length);
 			
 			BoardSaveLoad _loader = JsonConvert.DeserializeObject<BoardSaveLoad>(jsonString);
 			
@@ -174,8 +173,7 @@ public class BoardSaveLoad
 
 		if (jsonBytes != null)
 		{
-			string jsonString = string.Empty;
-			jsonString = Encoding.UTF8.GetString(jsonBytes,0,jsonBytes.Length);
+			string jsonString = Encoding.UTF8.GetString(jsonBytes,0,jsonBytes.Length);
 
 			BoardSaveLoad _loader = JsonConvert.DeserializeObject<BoardSaveLoad>(jsonString);
 

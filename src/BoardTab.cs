@@ -276,9 +276,7 @@ public class BoardTab : MonoBehaviour {
 	   Token.Treme(1);
    }
    public bool TemTokenNaoPodeCair() {
-      bool Retorno = false;
-      if (Token != null && !Token.PodeCair()) Retorno = true;
-      return Retorno;
+      return Token != null && !Token.PodeCair();
    }
    public bool PodeReceberEscorrendoLaterais() {
 	if (!Visible)

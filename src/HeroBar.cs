@@ -134,7 +134,7 @@ public class HeroBar : MonoBehaviour
     private void UpdateFillAmount()
     {
         OldTokensAnim = Board.board.Statistics.Tokens;
-        FillAmount = ((float)(Board.board.Statistics.Tokens + SavedUnLockPowerUp() - ActiveHero.LastTokensUnlocked) / (float)ActiveHero.MovesToFill);
+        FillAmount = ((float)(Board.board.Statistics.Tokens + SavedUnLockPowerUp() - ActiveHero.LastTokensUnlocked) / ActiveHero.MovesToFill);
         DOTween.Kill(btSkillFill);
         DOTween.To(() => { return btSkillFill.fillAmount; }, (x) => { btSkillFill.fillAmount = x; }, FillAmount, 0.5f).SetEase(Ease.OutSine).SetTarget(btSkillFill);
     }

@@ -114,9 +114,9 @@ public class HeroSelection : MonoBehaviour
 		
 		this.UpdateLabelButtons();
 
-		foreach (var item in this.ObjectiveBar.transform)
+		foreach (Transform item in this.ObjectiveBar.transform)
 		{
-			Destroy(((Transform)item).gameObject);
+			Destroy(item.gameObject);
 		}
 
 		this.AddObjective(this.CurrentLevelInfo.Token1.spriteID, this.CurrentLevelInfo.Token1.Qtde);
@@ -143,8 +143,7 @@ public class HeroSelection : MonoBehaviour
 
 	public void AddObjective(string Sprite, int Qtde)
 	{
-		string spriteName = string.Empty;
-		spriteName = Sprite;
+		string spriteName = Sprite;
 
 		if (Qtde > 0)
 		{

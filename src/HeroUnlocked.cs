@@ -56,7 +56,7 @@ public class HeroUnlocked : MonoBehaviour
         }
 
 
-        Dialogs.ShowDialog(base.GetComponent<Dialog>(), 2, ShowDialogEffect.Move);
+        Dialogs.ShowDialog(GetComponent<Dialog>(), 2, ShowDialogEffect.Move);
     }
 
     public void Close()
@@ -78,14 +78,14 @@ public class HeroUnlocked : MonoBehaviour
         }
 
 
-        Dialogs.Modals.Remove(base.GetComponent<Dialog>());
+        Dialogs.Modals.Remove(GetComponent<Dialog>());
         Arrow.DOFade(0f, 0.1f).OnComplete(delegate ()
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         });
-        base.GetComponent<Dialog>().BlackCanvasGroup.DOFade(0, 0.3f).OnComplete(delegate ()
+        GetComponent<Dialog>().BlackCanvasGroup.DOFade(0, 0.3f).OnComplete(delegate ()
         {
-            base.GetComponent<Dialog>().BlackCanvasGroup.gameObject.SetActive(false);
+            GetComponent<Dialog>().BlackCanvasGroup.gameObject.SetActive(false);
         });
     }
 

@@ -330,7 +330,7 @@ public class LevelInterface : MonoBehaviour
         {
             if (Main.main.player.SaveData.Level == 1)
             {
-                if (CheckNeedShowHelp(1, new string[1] { "help_chest"}, 0f, -120f, () => {
+                if (CheckNeedShowHelp(1, new[] { "help_chest"}, 0f, -120f, () => {
                     foreach (Token token in Board.board.ChestList)
                     {
                         token.gameObject.layer = LayerMask.NameToLayer("Board");
@@ -350,13 +350,13 @@ public class LevelInterface : MonoBehaviour
                         }
                     }
                 }
-                else if (CheckNeedShowHelp(1, new string[1] { "help_swapmode" }, 0f, 0, null))
+                else if (CheckNeedShowHelp(1, new[] { "help_swapmode" }, 0f, 0, null))
                 {
                     Board.board.ShowingHelpSwapMode = true;
                     Board.board.MostrandoHintVeioLoading = true;
                     Board.board.ShowHint();
                 }
-                else if ((Main.main.player.SaveData.GameMode == GameMode.gmChallenge) && (Board.board.Statistics.Movements > 3) && (CheckNeedShowHelp(1, new string[1] { "help_moves"}, 40f, 0f, () => {
+                else if ((Main.main.player.SaveData.GameMode == GameMode.gmChallenge) && (Board.board.Statistics.Movements > 3) && (CheckNeedShowHelp(1, new[] { "help_moves"}, 40f, 0f, () => {
                     PanelHelpMovements.gameObject.SetActive(false);
                     this.ArrowHelp.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).OnComplete(() => {
                         this.ArrowHelp.transform.SetParent(this.formHelp.transform);
@@ -376,7 +376,7 @@ public class LevelInterface : MonoBehaviour
             }
             else if (Main.main.player.SaveData.Level == 2)
             {
-                if (CheckNeedShowHelp(1, new string[1] { "help_crystal" }, 190f, -170f, () =>
+                if (CheckNeedShowHelp(1, new[] { "help_crystal" }, 190f, -170f, () =>
                 {
                     foreach (Token token in Board.board.TokenList)
                     {
@@ -403,7 +403,7 @@ public class LevelInterface : MonoBehaviour
                         }
                     }
                 }
-                else if ((Board.board.Statistics.Movements >= 4) && (CheckNeedShowHelp(1, new string[1] { "help_taskbar"}, 50f, 0, () =>
+                else if ((Board.board.Statistics.Movements >= 4) && (CheckNeedShowHelp(1, new[] { "help_taskbar"}, 50f, 0, () =>
                 {
                     foreach (LevelObjective objective in LevelObjectives.instance.Objectives)
                     {
@@ -436,7 +436,7 @@ public class LevelInterface : MonoBehaviour
             else if (
                 (Board.board.Statistics.Movements >= 2) 
                 && (Main.main.player.SaveData.Level == 3) 
-                && (CheckNeedShowHelp(1, new string[1]{"help_goldentile"}, 0f, 230f, () =>
+                && (CheckNeedShowHelp(1, new[] {"help_goldentile"}, 0f, 230f, () =>
             {
                 BoardTab t;
                 for (int x = 0; x < Board.board.Tabs.GetLength(0); x++)
@@ -469,7 +469,7 @@ public class LevelInterface : MonoBehaviour
             }
             else if (Main.main.player.SaveData.Level == 4)
             {
-                if (CheckNeedShowHelp(1, new string[1] { "help_upgrade"}, 0f, 0f, () => {
+                if (CheckNeedShowHelp(1, new[] { "help_upgrade"}, 0f, 0f, () => {
                     this.ArrowHelp.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).OnComplete(() => {
                         this.ArrowHelp.transform.SetParent(this.formHelp.transform);
                         this.ArrowHelp.gameObject.SetActive(false);
@@ -487,7 +487,7 @@ public class LevelInterface : MonoBehaviour
                     this.ArrowHelp.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 1f);
                     this.ArrowHelp.gameObject.SetActive(true);
                 }
-                else if ((LevelScore.instance.Star1Ready) && (CheckNeedShowHelp(1, new string[1] { "help_score"}, 0f, 0f, () => {
+                else if ((LevelScore.instance.Star1Ready) && (CheckNeedShowHelp(1, new[] { "help_score"}, 0f, 0f, () => {
                     this.ArrowHelp.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).OnComplete(() => {
                         this.ArrowHelp.transform.SetParent(this.formHelp.transform);
                         this.ArrowHelp.gameObject.SetActive(false);
@@ -507,7 +507,7 @@ public class LevelInterface : MonoBehaviour
                     this.ArrowHelp.gameObject.SetActive(true);
                 }
             }
-            else if ((Main.main.player.SaveData.Level == 6) && (CheckNeedShowHelp(1, new string[1] { "help_chain" }, 0f, 160f, () => {
+            else if ((Main.main.player.SaveData.Level == 6) && (CheckNeedShowHelp(1, new[] { "help_chain" }, 0f, 160f, () => {
                 foreach (Token token in Board.board.TokenList)
                 {
                     if (token.PresoPattern == "chain")
@@ -533,7 +533,7 @@ public class LevelInterface : MonoBehaviour
                     }
                 }
             }
-            else if ((Main.main.player.SaveData.Level == 9) && (CheckNeedShowHelp(1, new string[1] { "help_stone" }, 0f, 160f, () => {
+            else if ((Main.main.player.SaveData.Level == 9) && (CheckNeedShowHelp(1, new[] { "help_stone" }, 0f, 160f, () => {
                 foreach (Token token in Board.board.TokenList)
                 {
                     if (token.Info.TipoToken  == TipoToken.Stone)
@@ -559,7 +559,7 @@ public class LevelInterface : MonoBehaviour
                     }
                 }
             }
-            else if ((Main.main.player.SaveData.Level == 18) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new string[1] { "help_thing" }, 0f, 40, () => {
+            else if ((Main.main.player.SaveData.Level == 18) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new[] { "help_thing" }, 0f, 40, () => {
                 foreach (Token token in Board.board.TokenList)
                 {
                     if (token.Info.TipoToken == TipoToken.Thing)
@@ -585,7 +585,7 @@ public class LevelInterface : MonoBehaviour
                     }
                 }
             }
-            else if ((Main.main.player.SaveData.Level == 14) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new string[1] { "help_lava" }, 0f, 40, () =>
+            else if ((Main.main.player.SaveData.Level == 14) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new[] { "help_lava" }, 0f, 40, () =>
             {
                 foreach (Token token in Board.board.TokenList)
                 {
@@ -615,7 +615,7 @@ public class LevelInterface : MonoBehaviour
                 Board.board.MostrandoHintVeioLoading = true;
                 Board.board.ShowHint();
             }
-            else if ((Main.main.player.SaveData.Level == 30) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new string[1] { "help_ice" }, 0f, 140, () =>
+            else if ((Main.main.player.SaveData.Level == 30) && (CheckNeedShowHelp(Main.main.player.SaveData.ActiveHero, new[] { "help_ice" }, 0f, 140, () =>
             {
                 foreach (Token token in Board.board.TokenList)
                 {

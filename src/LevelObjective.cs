@@ -18,14 +18,14 @@ public class LevelObjective : MonoBehaviour
 
     void FixedUpdate()
     {
-        int num = Objective.Qtde - Objective.QtdeCompleted;
-        if ((float)num < Value)
+        int remaining = Objective.Qtde - Objective.QtdeCompleted;
+        if (remaining < Value)
         {
-            Value = Mathf.Clamp(Value - (Time.fixedDeltaTime * 20f), (float)num, Value);
+            Value = Mathf.Clamp(Value - (Time.fixedDeltaTime * 20f), remaining, Value);
         }
-        if ((float)num > Value)
+        if (remaining > Value)
         {
-            Value = Mathf.Clamp(Value + (Time.fixedDeltaTime * 20f), Value, (float)num);
+            Value = Mathf.Clamp(Value + (Time.fixedDeltaTime * 20f), Value, remaining);
         }
         label.SetText("{0}/{1}", Objective.QtdeCompleted, Objective.Qtde);
         if (Value < 0f)

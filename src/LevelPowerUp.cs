@@ -249,9 +249,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerEnterHandler, IEventSystemHan
 
             if (Board.board.ParadoTickCount > 0.5f)
             {
-                bool tudoParado = Board.board.EstaTudoRealmenteParado();
-
-                if (tudoParado)
+                if (Board.board.EstaTudoRealmenteParado())
                 {
                     FazShuffleQuandoTiverTudoParado = false;
 

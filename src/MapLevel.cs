@@ -55,7 +55,7 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Raises UnlockedLevel to one past any completed level, so completing level 7 unlocks at
         // least 8.
         if (LevelInfo.Completed && Main.main.player.SaveData.UnlockedLevel < LevelInfo.Level + 1)
-            Main.main.player.SaveData.UnlockedLevel = (int)LevelInfo.Level + 1;
+            Main.main.player.SaveData.UnlockedLevel = LevelInfo.Level + 1;
 
         if (Main.main.player.SaveData.UnlockedLevel >= Level)
         {

@@ -37,7 +37,7 @@ public class MapQuest : MonoBehaviour
             labelQuest.text = I2.Loc.LocalizationManager.GetTermTranslation(_quest);
             // Progress as a rounded percent, so 7 of 12 shows 58%. It can go above 100% when
             // QtdeFound exceeds Qtde.
-            labelCompleted.text = Mathf.RoundToInt(((float)Quest.QtdeFound / (float)Quest.Qtde) * 100).ToString() + "%";
+            labelCompleted.text = Mathf.RoundToInt(((float)Quest.QtdeFound / Quest.Qtde) * 100).ToString() + "%";
             QuestImage.sprite = Map.instance.getQuestSprite(Quest.Ingred);
 
             // Plays once, because Completed is set below, which also ends Map's quest check. It

@@ -708,8 +708,7 @@ public class Board : MonoBehaviour {
     }
 
     private bool TemAlgoPodeCairDeCima(int coluna, int linha) {
-        BoardTab tab = null;
-        tab = BoardTabinColunaLinha(coluna, linha - 1);
+        BoardTab tab = BoardTabinColunaLinha(coluna, linha - 1);
         if (tab == null || !tab.Visible || tab.Token != null) {
             return false;
         }

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class formDeletePlayer : MonoBehaviour {
-	public formDeletePlayer() {}
 	private void Start() {}
 	private void Update() {}
 

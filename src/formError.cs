@@ -7,8 +7,6 @@ public class formError : MonoBehaviour {
 	public static formError instance;
 
 	public TextMeshProUGUI message;
-	
-	public formError() {}
 
 	void Awake() {
 		instance = this;

@@ -2,8 +2,6 @@ using DarkTonic.MasterAudio;
 using UnityEngine;
 
 public class formExtras : MonoBehaviour {
-	public formExtras() {}
-
 	private void Start() {}
 	private void Update() {}
 

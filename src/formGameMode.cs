@@ -9,8 +9,6 @@ public class formGameMode : MonoBehaviour {
 	public List<Toggle> Group = new List<Toggle>();
 	public Toggle cbRelaxed;
 
-	public formGameMode() {}
-	
 	private void Start() {}
 
 	

@@ -25,8 +25,6 @@ public class formHelp : MonoBehaviour {
 
 	public List<string> Tags = new List<string>();
 
-	public formHelp() {}
-	
 	void Start() {}
 	void Update() {}
 

@@ -4,9 +4,6 @@ using DarkTonic.MasterAudio;
 public class formMenu : MonoBehaviour
 {
     public tk2dUIItem btOptions;
-    public formMenu()
-    {
-    }
 
     void Start()
     {
