@@ -68,13 +68,13 @@ public class LevelScore : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         labelScore3.text = ( ( int )Mathf.Clamp ( Board.board.Info.Star3Score - CurrentScore.CurrentValue, 0, Board.board.Info.Star3Score ) ).ToString ( );
 
         if ( CurrentScore.CurrentValue <= Board.board.Info.Star1Score ) {
-            ProgressBar.fillAmount = CurrentScore.CurrentValue / ( float ) Board.board.Info.Star1Score * Star1Fill;
+            ProgressBar.fillAmount = CurrentScore.CurrentValue / Board.board.Info.Star1Score * Star1Fill;
         }
         else if ( CurrentScore.CurrentValue <= Board.board.Info.Star2Score ) {
-            ProgressBar.fillAmount = Star1Fill + ( CurrentScore.CurrentValue - Board.board.Info.Star1Score ) / ( Board.board.Info.Star2Score - ( float ) Board.board.Info.Star1Score ) * 0.32f;
+            ProgressBar.fillAmount = Star1Fill + ( CurrentScore.CurrentValue - Board.board.Info.Star1Score ) / ( Board.board.Info.Star2Score - Board.board.Info.Star1Score ) * ( Star2Fill - Star1Fill );
         }
         else {
-            ProgressBar.fillAmount = Star2Fill + ( CurrentScore.CurrentValue - Board.board.Info.Star2Score ) / ( Board.board.Info.Star3Score - ( float ) Board.board.Info.Star2Score ) * 0.38000005f;
+            ProgressBar.fillAmount = Star2Fill + ( CurrentScore.CurrentValue - Board.board.Info.Star2Score ) / ( Board.board.Info.Star3Score - Board.board.Info.Star2Score ) * ( Star3Fill - Star2Fill );
         }
     }
 

@@ -388,13 +388,13 @@ public class Token : MonoBehaviour {
 			StartCoroutine(UseCrossBow());
 			return;
 		}
-		if(Board.board.TokenSelecionado == this && (int)Info.TipoToken >= 9){
+		if(Board.board.TokenSelecionado == this && Info.TipoToken >= TipoToken.OnboardPowerUp01){
 			ExplodePowerUp();
 		}
 		if(PodeFocar()){			
 			if(Board.board.ChainMode){
-				if(Board.board.TokenSelecionado == null || (int)Board.board.TokenSelecionado.Info.TipoToken < 9){
-				if((int)Info.TipoToken >=9){
+				if(Board.board.TokenSelecionado == null || Board.board.TokenSelecionado.Info.TipoToken < TipoToken.OnboardPowerUp01){
+				if(Info.TipoToken >= TipoToken.OnboardPowerUp01){
 					Board.board.ChainList.Clear();
 					Board.board.TokenSelecionado = this;
 					return;
@@ -556,18 +556,18 @@ public class Token : MonoBehaviour {
 		CheckCombinandoCom();
 		FazendoSwapCom.CheckCombinandoCom();
 		if(Board.board.CanMoveWithoutMatch){
-			if(CombinandoComTotal >= 2 || (int)this.Info.TipoToken >= 9 || (int)FazendoSwapCom.Info.TipoToken >= 9 || FazendoSwapCom.CombinandoComTotal >= 2){
+			if(CombinandoComTotal >= 2 || this.Info.TipoToken >= TipoToken.OnboardPowerUp01 || FazendoSwapCom.Info.TipoToken >= TipoToken.OnboardPowerUp01 || FazendoSwapCom.CombinandoComTotal >= 2){
 				HeroBar.instance.ActiveHero.LastMoveUnlocked+=1;
 			}
 		}
 
 		if(!Board.board.CanMoveWithoutMatch && CombinandoComTotal==0 && FazendoSwapCom.CombinandoComTotal == 0){
-			if((int)Info.TipoToken >= 9){
+			if(Info.TipoToken >= TipoToken.OnboardPowerUp01){
 				ExplodePowerUp();
-				if((int)FazendoSwapCom.Info.TipoToken >= 9){
+				if(FazendoSwapCom.Info.TipoToken >= TipoToken.OnboardPowerUp01){
 					FazendoSwapCom.ExplodePowerUp();
 				}
-			}else if((int)FazendoSwapCom.Info.TipoToken >= 9){
+			}else if(FazendoSwapCom.Info.TipoToken >= TipoToken.OnboardPowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}else{
 				TrocaPosicoes(FazendoSwapCom,true);
@@ -576,10 +576,10 @@ public class Token : MonoBehaviour {
 			FazendoSwapCom.FazendoSwapCom = null;
 			FazendoSwapCom = null;
 		}else{
-			if((int)Info.TipoToken >= 9){
+			if(Info.TipoToken >= TipoToken.OnboardPowerUp01){
 				ExplodePowerUp();
 			}
-			if((int)FazendoSwapCom.Info.TipoToken >= 9){
+			if(FazendoSwapCom.Info.TipoToken >= TipoToken.OnboardPowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}
 			FazendoSwapCom.CombinandoCom.Clear();
@@ -637,7 +637,7 @@ public class Token : MonoBehaviour {
 			this.GetComponent<Collider>().enabled = false;
 		if(BlockedMatchTickCount>0)
 			BlockedMatchTickCount-=Time.fixedDeltaTime;
-		if(Info.TipoToken == TipoToken.Token || (int)Info.TipoToken >= 8){
+		if(Info.TipoToken == TipoToken.Token || Info.TipoToken >= TipoToken.Specials_Coringa){
 			if(!Info.PodeCair && TempoParado >= 1F){
 				Info.PodeCair = true;
 				Blocked = false;
@@ -670,7 +670,7 @@ public class Token : MonoBehaviour {
 		}
 		DoubleToken.gameObject.SetActive(Board.board.ExtraTokenReward && EstaNoObjetivo() && Board.board.Status == BoardStatus.bsPlaying);
 	}
-	System.Boolean ChegouNoFinalDaTela(){
+	bool ChegouNoFinalDaTela(){
 		if(!this.AnexadoEm)
 			return false;
 		
@@ -847,7 +847,7 @@ public class Token : MonoBehaviour {
 			this.GetComponent<tk2dSpriteAnimator>().enabled = true;
 			this.GetComponent<tk2dSpriteAnimator>().Play("lava_obs_01_full");
 		}
-		if((int)_tipo >=9){
+		if(_tipo >= TipoToken.OnboardPowerUp01){
 			AnimandoTween = true;
 			tokenSprite.transform.localScale = new Vector3(0,0,1);
 			tokenSprite.transform.DOScale(Vector3.one,0.5F).SetEase(Ease.OutBack).OnComplete(()=>{AnimandoTween=false;});
@@ -1000,7 +1000,7 @@ public class Token : MonoBehaviour {
 	}
 	bool TemPowerUp(List<Token> tokensAMatar){
 		foreach(Token item in tokensAMatar){
-			if((int)item.Info.TipoToken >= 9){
+			if(item.Info.TipoToken >= TipoToken.OnboardPowerUp01){
 				return true;
 			}
 		}
@@ -1097,7 +1097,7 @@ public class Token : MonoBehaviour {
 			ScoreEffect.Spawn(30,this.transform.position);
 		if(Aparecendo || (EmMovimento > 0 && AnimandoTween))
 			return false;
-		if((int)Info.TipoToken >= 9){
+		if(Info.TipoToken >= TipoToken.OnboardPowerUp01){
 			ExplodePowerUp();		
 			return false;
 		}
