@@ -60,7 +60,8 @@ public class formLevelCompleted : MonoBehaviour {
         if (Board.board.Statistics.Score >= Board.board.Info.Star3Score)
             Board.board.Statistics.Stars = 3;
 
-        Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars = Mathf.Max(Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars, Board.board.Statistics.Stars);
+        LevelInfo levelInfo = Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level);
+        levelInfo.Stars = Mathf.Max(levelInfo.Stars, Board.board.Statistics.Stars);
 
         Board.board.SaveLogIfNecessary();
 
